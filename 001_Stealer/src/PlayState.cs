@@ -112,7 +112,7 @@ namespace Stealer
 
             player = new Player(animationManager, 1, BaseGame.playerConnectedController, BaseGame.Me.camera2D);
             loading = 15 + loading;
-            BaseGame.fade.CurrentState = Fade.FadeStates.Out;
+            BaseGame.fade.CurrentState = Fade.FadeStates.In;
             copsManager = new CopsManager(aAnimatorManager);
             loading = loading + 4;
             slowingBar = new SlowingBar(Game, spriteBatch);
@@ -221,7 +221,7 @@ namespace Stealer
             if (player.die)
             {
 
-                BaseGame.fade.CurrentState = Fade.FadeStates.FadingInAndOut;
+                BaseGame.fade.CurrentState = Fade.FadeStates.Out;
                 scrollingLevel.speed = 0;
                 speedTimer = 0;
                 maxSpeed = 0;

@@ -234,9 +234,9 @@ namespace Stealer
                 if (scrollingLevel2.speed < maxSpeed && scrollingLevel2.speed > 0)
                     speedTimer2 += timeDelta / scrollingLevel2.speed * 10;
 
-                if (speedTimer2 >= speedTime && scrollingLevel2.speed < maxSpeed)
+                if (speedTimer2 >= 0.048 && scrollingLevel2.speed < maxSpeed)
                 {
-                    speedTimer2 -= speedTime;
+                    speedTimer2 -= 0.048f;
                     scrollingLevel2.speed++;
                     player2.GetRunningTexture().Speed -= speedIncrease;
                     player2.saveTextureSpeed -= speedIncrease;
@@ -267,10 +267,10 @@ namespace Stealer
             //handle gameover choice
             if (winner != 0)
             {
-                if (BaseGame.controller.ButtonPressedFrame(Buttons.DPadLeft, BaseGame.playerConnectedController) || BaseGame.controller.ButtonPressedFrame(Buttons.DPadRight, BaseGame.playerConnectedController) ||
-                    BaseGame.controller.ButtonPressedFrame(Buttons.DPadLeft, BaseGame.multiplayerConnectedController) || BaseGame.controller.ButtonPressedFrame(Buttons.DPadRight, BaseGame.multiplayerConnectedController) ||
-                    BaseGame.controller.ButtonPressedFrame(Buttons.LeftThumbstickRight, BaseGame.playerConnectedController) || BaseGame.controller.ButtonPressedFrame(Buttons.LeftThumbstickLeft, BaseGame.playerConnectedController) ||
-                    BaseGame.aKeyboard.KeyPressedFrame(Keys.Right) || BaseGame.aKeyboard.KeyPressedFrame(Keys.Left))
+                if (controller.ButtonPressedFrame(Buttons.DPadLeft, BaseGame.playerConnectedController) || controller.ButtonPressedFrame(Buttons.DPadRight, BaseGame.playerConnectedController) ||
+                    controller.ButtonPressedFrame(Buttons.DPadLeft, BaseGame.multiplayerConnectedController) || controller.ButtonPressedFrame(Buttons.DPadRight, BaseGame.multiplayerConnectedController) ||
+                    controller.ButtonPressedFrame(Buttons.LeftThumbstickRight, BaseGame.playerConnectedController) || controller.ButtonPressedFrame(Buttons.LeftThumbstickLeft, BaseGame.playerConnectedController) ||
+                    AKeyboard.KeyPressedFrame(Keys.Right) || AKeyboard.KeyPressedFrame(Keys.Left))
                 {
 
                     if (currentPlayAgainChoice == 0)
@@ -283,10 +283,10 @@ namespace Stealer
                     }
                 }
 
-                if (BaseGame.controller.ButtonPressedFrame(Buttons.A, BaseGame.playerConnectedController) || BaseGame.controller.ButtonPressedFrame(Buttons.X, BaseGame.playerConnectedController) ||
-                    BaseGame.controller.ButtonPressedFrame(Buttons.Y, BaseGame.playerConnectedController) || BaseGame.aKeyboard.KeyPressedFrame(Keys.Enter) ||
-                    BaseGame.controller.ButtonPressedFrame(Buttons.X, BaseGame.multiplayerConnectedController) || BaseGame.controller.ButtonPressedFrame(Buttons.Y, BaseGame.multiplayerConnectedController) ||
-                    BaseGame.controller.ButtonPressedFrame(Buttons.A, BaseGame.multiplayerConnectedController))
+                if (controller.ButtonPressedFrame(Buttons.A, BaseGame.playerConnectedController) || controller.ButtonPressedFrame(Buttons.X, BaseGame.playerConnectedController) ||
+                    controller.ButtonPressedFrame(Buttons.Y, BaseGame.playerConnectedController) || AKeyboard.KeyPressedFrame(Keys.Enter) ||
+                    controller.ButtonPressedFrame(Buttons.X, BaseGame.multiplayerConnectedController) || controller.ButtonPressedFrame(Buttons.Y, BaseGame.multiplayerConnectedController) ||
+                    controller.ButtonPressedFrame(Buttons.A, BaseGame.multiplayerConnectedController))
                 {
                     if (currentPlayAgainChoice == 0)
                     {
@@ -312,7 +312,7 @@ namespace Stealer
 
             if (gameFinished)
             {
-                BaseGame.fade.CurrentState = Fade.FadeStates.FadeOut;
+                BaseGame.fade.CurrentState = Fade.FadeStates.Out;
                 if (BaseGame.fade.Ended())
                 {
                     RebuildGame();
@@ -384,7 +384,7 @@ namespace Stealer
             player.controlable = currentGameState == GameState.Playing;
 
 
-            if (currentGameState == GameState.Begin)
+            if (currentGameState == GameState.Starting)
             {
                 player.AddPosition(4, 0);
                 scrollingLevel.speed = 62.5f;
@@ -556,7 +556,7 @@ namespace Stealer
             rocketManager2.Draw();
             DrawPlayerAnimations(player2);
 
-            textures.Draw("orangemask", 0, 180, color: Color.White, scale: 8);
+            textures.Draw("orangemask", 0, 180, color: Color.White, layer: 8);
 
             spriteBatch.End();
 

@@ -17,11 +17,11 @@ namespace Stealer
             BaseGame.Me.sound.PlayCue("ThiefEscapeMenu");
             base.LoadContent();
             textures.Add("intro");
-            BaseGame.fade.CurrentState = Fade.FadeStates.FadeIn;
+            BaseGame.fade.CurrentState = Fade.FadeStates.In;
         }
         public override void Update(GameTime gameTime)
         {
-            if (BaseGame.fade.CurrentState == Fade.FadeStates.FadeOut || Guide.IsTrialMode)
+            if (BaseGame.fade.CurrentState == Fade.FadeStates.Out || Guide.IsTrialMode)
             {
                 if (BaseGame.fade.Ended() || Guide.IsTrialMode)
                 {
@@ -39,7 +39,7 @@ namespace Stealer
         {
             timer += (float)gameTime.ElapsedGameTime.TotalSeconds;
             if (timer >= 3)
-                BaseGame.fade.CurrentState = Fade.FadeStates.FadeOut;
+                BaseGame.fade.CurrentState = Fade.FadeStates.Out;
             spriteBatch.Begin();
             textures.Draw("intro", 350, 200);
             text.Draw("Visit our website : www.gamestudio.example", new Vector2(520, 550), Color.White, 0, Vector2.Zero);

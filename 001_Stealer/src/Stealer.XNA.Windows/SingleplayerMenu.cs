@@ -37,7 +37,7 @@ namespace Stealer
             base.LoadContent();
             textures.Add("menu");
             textures.Add("menusquare");
-            BaseGame.fade.CurrentState = Fade.FadeStates.FadeIn;
+            BaseGame.fade.CurrentState = Fade.FadeStates.In;
         }
         public void ReadAchievedLevel()
         {
@@ -217,7 +217,7 @@ namespace Stealer
                         }
                         else
                         {
-                            SinglePlayer.levelState levelState = choosed > 0 ? SinglePlayer.levelState.Normal : SinglePlayer.levelState.Training;
+                            SinglePlayer.levelState levelState = choosed > 0 ? SinglePlayer.levelState.Level : SinglePlayer.levelState.Tutorial;
                             Game.Components.Remove(this);
                             SinglePlayer singlePlayer = new SinglePlayer(Game, choosed, levelState, achievedLevel, textures);
                             BaseGame.Me.ActiveGameState<SinglePlayer>(singlePlayer, BaseGame.gameStates.SinglePlayer);

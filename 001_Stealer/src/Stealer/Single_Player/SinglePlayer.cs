@@ -239,7 +239,7 @@ namespace Stealer
             BaseGame.fade.Update(ref delta);
             
             //if the game is loading we only want to update the loading 
-            if (currentLoadState == LoadState.notLoaded)
+            if (currentLoadState == LoadState.Loading)
             {
                 UpdateLoading();
                 return;
@@ -424,7 +424,7 @@ namespace Stealer
                 man.AddPosition(new Vector2(3.5f,0));
             }
             //before the level starts the glass
-            if (currentGameState == GameState.BeforeStart)
+            if (currentGameState == GameState.Starting)
             {
                 //the man is opening his eyes!
                 if (currentLevelState != levelState.Tutorial)
@@ -520,7 +520,7 @@ namespace Stealer
                     LevelNames.IncreaseLevel();
                 }
                 //check building collisions once the level has started
-                if (currentGameState != GameState.BeforeStart || currentLevelState == levelState.Tutorial || checkPointManager.savePoint.index != -1)
+                if (currentGameState != GameState.Starting || currentLevelState == levelState.Tutorial || checkPointManager.savePoint.index != -1)
                 {
                     collisionManager.Update();
                 }
@@ -530,7 +530,7 @@ namespace Stealer
                 //if the player won then the game should be over
                 if (currentGameState == GameState.Ending)
                 {
-                    BaseGame.fade.CurrentState = Fade.FadeStates.FadeOut;
+                    BaseGame.fade.CurrentState = Fade.FadeStates.Out;
                     if (BaseGame.fade.Ended())
                     {
                         currentLevel++;
@@ -573,7 +573,7 @@ namespace Stealer
                 scrollingLevel.speed = 62.5f;
                 maxSpeed = 0;
                 //need some complicated calculation to stop the game to origin platform
-                if (player.GetCurrentState() != Player.TextureStates.standing)
+                if (player.GetCurrentState() != Player.TextureStates.move)
                 {
                     if (!player.die)
                         player.AddPosition(((int)(savePlayerSpeed) - 62.5f) * timeDelta, 0);
@@ -616,7 +616,7 @@ namespace Stealer
         public override void Draw(GameTime gameTime)
         {
             //if the level is loading, only draw the loadng contents,not any of the level
-            if (currentLoadState == LoadState.notLoaded)
+            if (currentLoadState == LoadState.Loading)
             {
                 DrawLoadScreen();
                 return;

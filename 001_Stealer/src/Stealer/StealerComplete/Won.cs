@@ -22,7 +22,7 @@ namespace Stealer
             base.LoadContent();
             BaseGame.fade.alphaSpeed = 1;
             BaseGame.fade.AlphaChangeDuration = 0.05f;
-            BaseGame.fade.CurrentState = Fade.FadeStates.FadeIn;
+            BaseGame.fade.CurrentState = Fade.FadeStates.In;
         }
 
         public override void Update(GameTime gameTime)
@@ -46,11 +46,11 @@ namespace Stealer
                 BaseGame.fade.draw();
             }
 
-            if (BaseGame.fade.CurrentState == Fade.FadeStates.FadeIn)
+            if (BaseGame.fade.CurrentState == Fade.FadeStates.In)
             {
                 if (BaseGame.fade.Ended())
                 {
-                    BaseGame.fade.CurrentState = Fade.FadeStates.FadeOut;
+                    BaseGame.fade.CurrentState = Fade.FadeStates.Out;
                 }
             }
             else if (BaseGame.fade.Ended())

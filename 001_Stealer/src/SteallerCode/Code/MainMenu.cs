@@ -60,7 +60,7 @@ namespace Stealer
         public override void Update(GameTime gameTime)
         {
 
-            BaseGame.fade.CurrentState = DrateDex.Fade.FadeStates.FadingIn;
+            BaseGame.fade.CurrentState = DrateDex.Fade.FadeStates.In;
             float timer = (float)gameTime.ElapsedGameTime.TotalSeconds;
             BaseGame.fade.Update(ref timer);
 

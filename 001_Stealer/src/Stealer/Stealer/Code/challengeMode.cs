@@ -294,7 +294,7 @@ namespace Stealer
         private void HandleGameStart()
         {
             player.controlable = currentGameState == GameState.Playing;
-            if (currentGameState == GameState.Start)
+            if (currentGameState == GameState.Starting)
             {
                 player.AddPosition(4, 0);
                 scrollingLevel.speed = 62.5f;

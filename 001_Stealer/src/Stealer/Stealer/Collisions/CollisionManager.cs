@@ -232,7 +232,7 @@ namespace Stealer
                         }
 
 
-                        if (Player.Me.GetSpeedState() == Player.MovingStates.medium || (Player.Me.GetSpeedState() == Player.MovingStates.slow && Player.Me.GetState() != Player.TextureStates.dash))
+                        if (Player.Me.GetSpeedState() == Player.MovingStates.usual || (Player.Me.GetSpeedState() == Player.MovingStates.slow && Player.Me.GetState() != Player.TextureStates.dash))
                         {
                             Player.Me.saveSpeed -= constraintDecreasing;
                         }

@@ -1,5 +1,4 @@
 using DrateDex;
-using DrateDex.Effects;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;

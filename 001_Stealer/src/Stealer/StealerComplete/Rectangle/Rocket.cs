@@ -1,4 +1,3 @@
-using DrateDex.Effects;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using System;

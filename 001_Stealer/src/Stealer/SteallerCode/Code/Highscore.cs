@@ -83,7 +83,7 @@ namespace Stealer
         {
             float timer = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
-            BaseGame.fade.CurrentState = DrateDex.Fade.FadeStates.FadingIn;
+            BaseGame.fade.CurrentState = DrateDex.Fade.FadeStates.In;
 
             //Goback to menu
             if (controller.ButtonPressedFrame(Buttons.A, BaseGame.playerConnectedController) ||

@@ -37,7 +37,7 @@ namespace Stealer
             textures.Add(@"walljump1");
             textures.Add(@"walljump2");
             textures.Add(@"walljump3");
-            BaseGame.fade.CurrentState = DrateDex.Fade.FadeStates.FadingIn;
+            BaseGame.fade.CurrentState = DrateDex.Fade.FadeStates.In;
         }
 
         public override void Update(GameTime gameTime)

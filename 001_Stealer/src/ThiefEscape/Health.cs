@@ -3,12 +3,12 @@ using Microsoft.Xna.Framework.Graphics;
 using DrateDex;
 namespace Stealer
 {
-    public class Constraint
+    public class Health
     {
         public bool active = true;
         public Rectangle rectangle;
-        public enum ConstraintType{ dish }
-        public ConstraintType type;
+        public float timestamp;
+        public bool beingTouched, deactive;
         public float rotation;
         Vector2 velocity = new Vector2(3, 0);
         bool changeColor;
@@ -19,8 +19,12 @@ namespace Stealer
             this.active = false;
             velocity.Y -= ScrollingLevel.Me.speed * 0.4f;
         }
-        public void Update(float timeDelta)
+        public virtual void MoveToPoint(float point)
         {
+        }
+        public virtual void Update(float timeDelta)
+        {
+            timestamp += timeDelta;
             if (!active)
             {
                 rotation -= 0.02f;

@@ -1,0 +1,37 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace Stealer
+{
+    /// <summary>
+    /// Shown when the game stopped on an error: the error's message until the window is closed.
+    /// </summary>
+    public class ExceptionGame : Game
+    {
+        Exception exception;
+        SpriteBatch spriteBatch;
+        SpriteFont font;
+
+        public ExceptionGame(Exception exception)
+        {
+            this.exception = exception;
+            new GraphicsDeviceManager(this);
+            Content.RootDirectory = "Content";
+        }
+
+        protected override void LoadContent()
+        {
+            spriteBatch = new SpriteBatch(GraphicsDevice);
+            font = Content.Load<SpriteFont>("Font");
+        }
+
+        protected override void Draw(GameTime gameTime)
+        {
+            GraphicsDevice.Clear(Color.Black);
+            spriteBatch.Begin();
+            spriteBatch.DrawString(font, "The game stopped on an error:\n" + exception.Message, new Vector2(20, 20), Color.White);
+            spriteBatch.End();
+        }
+    }
+}
