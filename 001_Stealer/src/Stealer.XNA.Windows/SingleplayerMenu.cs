@@ -155,7 +155,7 @@ namespace Stealer
         {
             for (int i = 0; i < 4; i++)
             {
-                if (controller.ButtonPressedFrame(Buttons.DPadDown, i) || controller.ButtonPressedFrame(Buttons.LeftThumbstickDown,i) || AKeyboard.KeyPressedFrame(Keys.Down))
+                if (controller.ButtonPressedFrame(Buttons.DPadDown, i) || controller.ButtonPressedFrame(Buttons.LeftThumbstickDown,i) || (i == 0 && AKeyboard.KeyPressedFrame(Keys.Down)))
                 {
                     BaseGame.Me.sound.Play("MenuMove");
                     if (choosed + 1 > achievedLevel)
@@ -168,7 +168,7 @@ namespace Stealer
                     else
                         choosed = ++choosed % (achievedLevel + 1);
                 }
-                if (controller.ButtonPressedFrame(Buttons.DPadUp, i) || controller.ButtonPressedFrame(Buttons.LeftThumbstickUp,i) || AKeyboard.KeyPressedFrame(Keys.Up))
+                if (controller.ButtonPressedFrame(Buttons.DPadUp, i) || controller.ButtonPressedFrame(Buttons.LeftThumbstickUp,i) || (i == 0 && AKeyboard.KeyPressedFrame(Keys.Up)))
                 {
                     BaseGame.Me.sound.Play("MenuMove");
                     if (choosed - 1 > achievedLevel)
@@ -178,7 +178,7 @@ namespace Stealer
                     if (choosed < 0)
                         choosed = 11;
                 }
-                if (controller.ButtonPressedFrame(Buttons.DPadRight, i) || AKeyboard.KeyPressedFrame(Keys.Right) || controller.ButtonPressedFrame(Buttons.DPadLeft,i) || controller.ButtonPressedFrame(Buttons.LeftThumbstickRight,i) || controller.ButtonPressedFrame(Buttons.LeftThumbstickLeft,i) || AKeyboard.KeyPressedFrame(Keys.Left))
+                if (controller.ButtonPressedFrame(Buttons.DPadRight, i) || (i == 0 && AKeyboard.KeyPressedFrame(Keys.Right)) || controller.ButtonPressedFrame(Buttons.DPadLeft,i) || controller.ButtonPressedFrame(Buttons.LeftThumbstickRight,i) || controller.ButtonPressedFrame(Buttons.LeftThumbstickLeft,i) || (i == 0 && AKeyboard.KeyPressedFrame(Keys.Left)))
                 {
                     BaseGame.Me.sound.Play("MenuMove");
                     if (choosed + 5 > achievedLevel && choosed - 5 < 0)

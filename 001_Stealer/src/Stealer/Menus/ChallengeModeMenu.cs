@@ -27,19 +27,19 @@ namespace Stealer
             BaseGame.fade.Update(ref delta);
             for (int i = 0; i < 4; i++)
             {
-                if (controller.ButtonPressedFrame(Buttons.DPadDown,i)||controller.ButtonPressedFrame(Buttons.LeftThumbstickDown,i)||AKeyboard.KeyPressedFrame(Keys.Down))
+                if (controller.ButtonPressedFrame(Buttons.DPadDown,i)||controller.ButtonPressedFrame(Buttons.LeftThumbstickDown,i)||(i == 0 && AKeyboard.KeyPressedFrame(Keys.Down)))
                 {
                     BaseGame.Me.sound.Play("MenuMove");
                     choosed = (choosed + 1) % menuChoices.Length;
                 }
-                if (controller.ButtonPressedFrame(Buttons.DPadUp,i) || controller.ButtonPressedFrame(Buttons.LeftThumbstickUp, i)||AKeyboard.KeyPressedFrame(Keys.Up))
+                if (controller.ButtonPressedFrame(Buttons.DPadUp,i) || controller.ButtonPressedFrame(Buttons.LeftThumbstickUp, i)||(i == 0 && AKeyboard.KeyPressedFrame(Keys.Up)))
                 {
                     BaseGame.Me.sound.Play("MenuMove");
                     choosed--;
                     if (choosed < 0)
                         choosed = menuChoices.Length - 1;
                 }
-                if (controller.ButtonPressedFrame(Buttons.A, i) || controller.ButtonPressedFrame(Buttons.B, i)||controller.ButtonPressedFrame(Buttons.X, i)||AKeyboard.KeyPressedFrame(Keys.Enter))
+                if (controller.ButtonPressedFrame(Buttons.A, i) || controller.ButtonPressedFrame(Buttons.B, i)||controller.ButtonPressedFrame(Buttons.X, i)||(i == 0 && AKeyboard.KeyPressedFrame(Keys.Enter)))
                 {
                     BaseGame.Me.sound.Play("MenuSelect");
                     BaseGame.playerConnectedController = i;

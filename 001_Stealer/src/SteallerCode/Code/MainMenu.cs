@@ -120,7 +120,7 @@ namespace Stealer
             for (int i = 0; i < 4; i++)
             {
                 if (controller.ButtonPressedFrame(Buttons.DPadDown, i) || controller.ButtonPressedFrame(Buttons.LeftThumbstickDown, i)
-                    || AKeyboard.KeyPressedFrame(Keys.Down))
+                    || (i == 0 && AKeyboard.KeyPressedFrame(Keys.Down)))
                 {
                     BaseGame.Me.sound.Play("MenuMove");
                     choosed = (choosed + 1) % menuChoices.Length;
@@ -128,7 +128,7 @@ namespace Stealer
                         choosed++;
                 }
                 if (controller.ButtonPressedFrame(Buttons.DPadUp, i) || controller.ButtonPressedFrame(Buttons.LeftThumbstickUp, i)
-                    || AKeyboard.KeyPressedFrame(Keys.Up))
+                    || (i == 0 && AKeyboard.KeyPressedFrame(Keys.Up)))
                 {
                     BaseGame.Me.sound.Play("MenuMove");
                     choosed = (choosed - 1) % menuChoices.Length;

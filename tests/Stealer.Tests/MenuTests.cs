@@ -1,0 +1,36 @@
+using System.Reflection;
+using Xunit;
+
+namespace Stealer.Tests
+{
+    public class MenuTests
+    {
+        static int Choice(object menu)
+        {
+            return (int)menu.GetType().GetField("choosed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+        }
+
+        [Fact]
+        public void OneKeyPressMovesTheMainMenuOnce()
+        {
+            using (var runner = new GameRunner())
+            {
+                MainMenu menu = runner.RunUntil<MainMenu>();
+                runner.Key("Down");
+                Assert.Equal(1, Choice(menu));
+            }
+        }
+
+        [Fact]
+        public void PadButtonsMoveThroughTheMainMenu()
+        {
+            using (var runner = new GameRunner())
+            {
+                MainMenu menu = runner.RunUntil<MainMenu>();
+                runner.Press(0, "DPadDown");
+                runner.Press(0, "DPadDown");
+                Assert.Equal(2, Choice(menu));
+            }
+        }
+    }
+}
