@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 
@@ -16,6 +18,8 @@ namespace Stealer
         public ExceptionGame(Exception exception)
         {
             this.exception = exception;
+            //MonoGame deletes a finished game's GL context on the next game's first frame, after SDL was quit and started anew: forget it instead
+            ((List<IntPtr>)typeof(GraphicsDevice).GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
             new GraphicsDeviceManager(this);
             Content.RootDirectory = "Content";
         }

@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Storage;
 using Xunit;
 
@@ -106,11 +107,16 @@ namespace Stealer.Tests
             write.Wait();
         }
 
-        /// <summary>Presses and releases a button of a pad, then lets the game see both.</summary>
+        /// <summary>Presses and releases a button of a pad (its XNA name), each held until the game has seen it.</summary>
         public void Press(int pad, string button)
         {
-            Pad(pad + " " + button + " 1", "wait 100", pad + " " + button + " 0");
-            Frames(15);
+            Buttons pressed = (Buttons)Enum.Parse(typeof(Buttons), button);
+            Pad(pad + " " + button + " 1");
+            RunUntil(() => DrateDex.controller.ButtonPressed(pressed, pad) ? "" : null, button + " down on pad " + pad, 200);
+            Frame();
+            Pad(pad + " " + button + " 0");
+            RunUntil(() => DrateDex.controller.ButtonUp(pressed, pad) ? "" : null, button + " up on pad " + pad, 200);
+            Frame();
         }
 
         /// <summary>Presses and releases a key of the X server's keyboard, then lets the game see both.</summary>

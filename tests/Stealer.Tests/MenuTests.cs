@@ -22,6 +22,24 @@ namespace Stealer.Tests
         }
 
         [Fact]
+        public void OneEnterOnBackInChallengeModeMenuLeavesOneMainMenu()
+        {
+            using (var runner = new GameRunner())
+            {
+                runner.RunUntil<MainMenu>();
+                runner.Key("Down");
+                runner.Key("Down");
+                runner.Key("Return");
+                runner.RunUntil<ChallengeModeMenu>();
+                runner.Key("Down");
+                runner.Key("Down");
+                runner.Key("Return");
+                Assert.Single(runner.Game.Components, c => c is MainMenu);
+                Assert.Null(runner.Screen<ChallengeModeMenu>());
+            }
+        }
+
+        [Fact]
         public void PadButtonsMoveThroughTheMainMenu()
         {
             using (var runner = new GameRunner())

@@ -38,7 +38,7 @@ namespace Stealer
 
             textures.Add("intro");
 
-            BaseGame.fade.CurrentState = DrateDex.Fade.FadeStates.Out;
+            BaseGame.fade.CurrentState = DrateDex.Fade.FadeStates.In;
         }
 
         public override void Update(GameTime gameTime)

@@ -1,0 +1,68 @@
+using System.Reflection;
+using Xunit;
+
+namespace Stealer.Tests
+{
+    /// <summary>The screens the main menu opens, chosen with the pad as a player does.</summary>
+    public class ScreenTests
+    {
+        static T Choose<T>(GameRunner runner, int entry) where T : class
+        {
+            runner.RunUntil<MainMenu>();
+            for (int i = 0; i < entry; i++)
+                runner.Press(0, "DPadDown");
+            runner.Press(0, "A");
+            return runner.RunUntil<T>();
+        }
+
+        [Fact]
+        public void TheLevelListOpensAndBackLeadsToTheMainMenu()
+        {
+            using (var runner = new GameRunner())
+            {
+                Choose<SingleplayerMenu>(runner, 0);
+                runner.Press(0, "Back");
+                runner.RunUntil<MainMenu>();
+                Assert.Null(runner.Screen<SingleplayerMenu>());
+            }
+        }
+
+        [Fact]
+        public void GameControlsAreLeftWithAPadButton()
+        {
+            using (var runner = new GameRunner())
+            {
+                Choose<ControlsMenu>(runner, 3);
+                runner.Press(0, "A");
+                runner.RunUntil<MainMenu>();
+                Assert.Null(runner.Screen<ControlsMenu>());
+            }
+        }
+
+        [Fact]
+        public void CreditsShowAndAreLeftWithB()
+        {
+            using (var runner = new GameRunner())
+            {
+                Choose<Credits>(runner, 4);
+                runner.Frames(30);
+                Assert.Equal(0, BaseGame.fade.color.A);
+                runner.Press(0, "B");
+                runner.RunUntil<MainMenu>();
+                Assert.Null(runner.Screen<Credits>());
+            }
+        }
+
+        [Fact]
+        public void ExitClosesTheGame()
+        {
+            using (var runner = new GameRunner())
+            {
+                Choose<MainMenu>(runner, 5);
+                runner.Frames(2);
+                object platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(runner.Game);
+                Assert.NotEqual(0, platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform));
+            }
+        }
+    }
+}
