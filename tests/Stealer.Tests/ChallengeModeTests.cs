@@ -73,7 +73,7 @@ namespace Stealer.Tests
                 int score = (int)Field(challenge, "score");
                 Assert.InRange(score, 1600, 1999);
                 Push(runner, "A");
-                Highscore table = runner.RunUntil<Highscore>();
+                runner.RunUntil<Highscore>();
                 runner.Frames(3);
                 Assert.Equal("Your name here", Highscore.highscoreData.playerName[8]);
                 Assert.Equal(score, Highscore.highscoreData.score[8]);
@@ -88,7 +88,7 @@ namespace Stealer.Tests
                 Assert.InRange(Highscore.highscoreData.score[8], 1600, 1999);
             }
         }
-    
+
         [Fact]
         public void DecliningLeavesTheTableAndStartsANewRun()
         {
@@ -115,6 +115,7 @@ namespace Stealer.Tests
                 runner.Frames(3);
                 Assert.Equal("Ivo", Highscore.highscoreData.playerName[0]);
                 Assert.Equal(7000, Highscore.highscoreData.score[0]);
+                Assert.True(File.Exists(Path.Combine(runner.Saves, "HighScores", "HighScores.BAC")));
                 Push(runner, "A");
                 runner.RunUntil<ChallengeModeMenu>();
             }
@@ -130,6 +131,8 @@ namespace Stealer.Tests
                 Assert.Null(runner.Screen<ChallengeMode>());
                 Assert.Equal("ShowMessage", Field(menu, "currentState").ToString());
                 Assert.True((bool)Field(menu, "showMarketPlaceFromChallengeMode"));
+                Push(runner, "A");
+                Assert.Equal("None", Field(menu, "currentState").ToString());
             }
         }
     }
