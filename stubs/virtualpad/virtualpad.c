@@ -44,9 +44,9 @@
  *                            so hold a press for a while before releasing it.
  *
  * The pipe is opened for reading only after the pads are plugged in and the
- * game's event loop has opened them, so a writer blocks until then.  When the
- * program quits SDL and starts it again (one Game after another), the pads are
- * plugged in again, and lines wait for that.
+ * game's event loop has opened them, so a writer blocks until then.  A program
+ * that quits SDL and starts it again (one Game after another) detaches the
+ * pads before it quits and attaches them again after it has started.
  * When a writer closes the pipe it is opened again, so several scripts can
  * write one after another.  MonoGame gives a new pad the lowest free
  * PlayerIndex, so <pad> equals PlayerIndex as long as pads are re-attached
@@ -245,33 +245,6 @@ bad:
         return NULL; \
     }
 
-static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
-static pthread_cond_t changed = PTHREAD_COND_INITIALIZER;
-static int ready;
-
-static void *pipe_thread(void *arg)
-{
-    const char *pipe_path = arg;
-    char *line = NULL;
-    size_t cap = 0;
-    for (;;) {
-        FILE *f = fopen(pipe_path, "r"); /* blocks until a writer opens it */
-        if (!f) {
-            fprintf(stderr, "virtualpad: cannot open %s: %s\n", pipe_path, strerror(errno));
-            return NULL;
-        }
-        while (getline(&line, &cap, f) != -1) {
-            char *a = line + strspn(line, " \t");
-            if (strncasecmp(a, "wait", 4) == 0) { handle_line(line); continue; }
-            pthread_mutex_lock(&lock);
-            while (!ready) pthread_cond_wait(&changed, &lock);
-            handle_line(line);
-            pthread_mutex_unlock(&lock);
-        }
-        fclose(f); /* writer closed: wait for the next one */
-    }
-}
-
 static void *pad_thread(void *arg)
 {
     const char *pipe_path = arg;
@@ -300,23 +273,18 @@ static void *pad_thread(void *arg)
     SYM(SDL_GetError);
     SYM(SDL_GameControllerFromInstanceID);
 
-    /* the pipe is read by its own thread; this one plugs the pads in again
-     * whenever the program starts SDL anew (a new Game after SDL_Quit) */
-    pthread_t t;
-    for (int first = 1;; sleep_ms(50)) {
-        int up = (p_SDL_WasInit(VP_SDL_INIT_GAMECONTROLLER) & VP_SDL_INIT_GAMECONTROLLER) != 0;
-        pthread_mutex_lock(&lock);
-        if (!up && ready) {
-            ready = 0;  /* SDL_Quit closed and freed the pads */
-            memset(pads, 0, sizeof pads);
-        } else if (up && !ready) {
-            for (int i = 0; i < npads; i++) attach_pad(i);
-            ready = 1;
-            pthread_cond_broadcast(&changed);
+    for (int i = 0; i < npads; i++) attach_pad(i);
+
+    char *line = NULL;
+    size_t cap = 0;
+    for (;;) {
+        FILE *f = fopen(pipe_path, "r"); /* blocks until a writer opens it */
+        if (!f) {
+            fprintf(stderr, "virtualpad: cannot open %s: %s\n", pipe_path, strerror(errno));
+            return NULL;
         }
-        pthread_mutex_unlock(&lock);
-        if (first && pthread_create(&t, NULL, pipe_thread, (void *)pipe_path) == 0) pthread_detach(t);
-        first = 0;
+        while (getline(&line, &cap, f) != -1) handle_line(line);
+        fclose(f); /* writer closed: wait for the next one */
     }
 }
 

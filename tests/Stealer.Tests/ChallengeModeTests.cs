@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using DrateDex;
-using Microsoft.Xna.Framework.Input;
 using Xunit;
 
 namespace Stealer.Tests
@@ -26,28 +24,17 @@ namespace Stealer.Tests
             SingleplayerMenu.device = null;
         }
 
-        /// <summary>Holds a button of pad 0 until the game has seen it down, then until it has seen it up
-        /// (frames are slow on a busy machine, and a short timed press can fall between two of them).</summary>
-        static void Push(GameRunner runner, string button)
-        {
-            Buttons b = (Buttons)Enum.Parse(typeof(Buttons), button);
-            runner.Pad("0 " + button + " 1");
-            runner.RunUntil(() => controller.ButtonPressed(b, 0) ? "" : null, button + " down", 100);
-            runner.Pad("0 " + button + " 0");
-            runner.RunUntil(() => controller.ButtonPressed(b, 0) ? null : "", button + " up", 100);
-        }
-
         /// <summary>Main menu → "Challenge Mode", then the entry of that menu at index choice.</summary>
         static void Choose(GameRunner runner, int choice)
         {
             runner.RunUntil<MainMenu>();
-            Push(runner, "DPadDown");
-            Push(runner, "DPadDown");
-            Push(runner, "A");
+            runner.Press(0, "DPadDown");
+            runner.Press(0, "DPadDown");
+            runner.Press(0, "A");
             runner.RunUntil<ChallengeModeMenu>();
             for (int i = 0; i < choice; i++)
-                Push(runner, "DPadDown");
-            Push(runner, "A");
+                runner.Press(0, "DPadDown");
+            runner.Press(0, "A");
         }
 
         static ChallengeMode StartAndScore(GameRunner runner, float metres)
@@ -72,7 +59,7 @@ namespace Stealer.Tests
                 runner.RunUntil(() => (bool)Field(challenge, "madeHighScore") ? "" : null, "the offer to submit", 3000);
                 int score = (int)Field(challenge, "score");
                 Assert.InRange(score, 1600, 1999);
-                Push(runner, "A");
+                runner.Press(0, "A");
                 runner.RunUntil<Highscore>();
                 runner.Frames(3);
                 Assert.Equal("Your name here", Highscore.highscoreData.playerName[8]);
@@ -96,8 +83,8 @@ namespace Stealer.Tests
             {
                 ChallengeMode challenge = StartAndScore(runner, 1600f);
                 runner.RunUntil(() => (bool)Field(challenge, "madeHighScore") ? "" : null, "the offer to submit", 3000);
-                Push(runner, "DPadRight");
-                Push(runner, "A");
+                runner.Press(0, "DPadRight");
+                runner.Press(0, "A");
                 runner.RunUntil(() => (bool)Field(challenge, "gameFinished") ? null : "", "a new run", 600);
                 Assert.Same(challenge, runner.Screen<ChallengeMode>());
                 Assert.Equal(1500, Highscore.highscoreData.score[8]);
@@ -116,7 +103,7 @@ namespace Stealer.Tests
                 Assert.Equal("Ivo", Highscore.highscoreData.playerName[0]);
                 Assert.Equal(7000, Highscore.highscoreData.score[0]);
                 Assert.True(File.Exists(Path.Combine(runner.Saves, "HighScores", "HighScores.BAC")));
-                Push(runner, "A");
+                runner.Press(0, "A");
                 runner.RunUntil<ChallengeModeMenu>();
             }
         }
@@ -131,7 +118,7 @@ namespace Stealer.Tests
                 Assert.Null(runner.Screen<ChallengeMode>());
                 Assert.Equal("ShowMessage", Field(menu, "currentState").ToString());
                 Assert.True((bool)Field(menu, "showMarketPlaceFromChallengeMode"));
-                Push(runner, "A");
+                runner.Press(0, "A");
                 Assert.Equal("None", Field(menu, "currentState").ToString());
             }
         }

@@ -61,6 +61,9 @@ namespace Stealer.Tests
                 platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
                 pumpEvents = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
                 ((Delegate)MonoGame.GetType("Sdl+Window").GetField("Show").GetValue(null)).DynamicInvoke(Game.Window.Handle);
+                //the stand-in pads are plugged into each new game's SDL (the first game's get plugged in by themselves)
+                Pad("0 attach", "1 attach");
+                RunUntil(() => DrateDex.controller.IsConnected(0) && DrateDex.controller.IsConnected(1) ? "" : null, "the pads", 600);
                 return;
             }
             pumpEvents.Invoke(platform, null);
@@ -133,6 +136,12 @@ namespace Stealer.Tests
 
         public void Dispose()
         {
+            //unplug the pads while SDL still runs: SDL_Quit would free them under the stand-in's feet
+            if (platform != null)
+            {
+                Pad("0 detach", "1 detach");
+                RunUntil(() => DrateDex.controller.IsConnected(0) || DrateDex.controller.IsConnected(1) ? null : "", "the pads unplugged", 600);
+            }
             Game.Dispose();
         }
     }
