@@ -102,6 +102,7 @@ namespace Stealer
             aAnimatorManager.Clear();
 
             currentGameState = GameState.Starting;
+            endGameTimer = 0;
             initializeCamera();
             animationManager.ResetFrames();
             planeManager = new PlaneManager(textures);
