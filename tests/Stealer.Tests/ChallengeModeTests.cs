@@ -7,11 +7,6 @@ namespace Stealer.Tests
 {
     public class ChallengeModeTests
     {
-        static object Field(object o, string name)
-        {
-            return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
         public ChallengeModeTests()
         {
             Restart();
@@ -41,7 +36,7 @@ namespace Stealer.Tests
         {
             Choose(runner, 0);
             ChallengeMode challenge = runner.RunUntil<ChallengeMode>();
-            runner.RunUntil(() => Field(challenge, "currentLoadState").ToString() == "GameStarted" ? "" : null, "the course", 600);
+            runner.RunUntil(() => GameRunner.Field(challenge, "currentLoadState").ToString() == "GameStarted" ? "" : null, "the course", 600);
             //a run that long takes minutes: the player is given the metres
             challenge.GetType().GetField("scoreRealValue", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(challenge, metres);
             return challenge;
@@ -56,8 +51,8 @@ namespace Stealer.Tests
                 //1600 metres: between "Player" (1500) and "Bram" (2000) of the default table
                 ChallengeMode challenge = StartAndScore(runner, 1600f);
                 //he does not jump, and falls at the end of the first roof
-                runner.RunUntil(() => (bool)Field(challenge, "madeHighScore") ? "" : null, "the offer to submit", 3000);
-                int score = (int)Field(challenge, "score");
+                runner.RunUntil(() => (bool)GameRunner.Field(challenge, "madeHighScore") ? "" : null, "the offer to submit", 3000);
+                int score = (int)GameRunner.Field(challenge, "score");
                 Assert.InRange(score, 1600, 1999);
                 runner.Press(0, "A");
                 runner.RunUntil<Highscore>();
@@ -82,10 +77,10 @@ namespace Stealer.Tests
             using (var runner = new GameRunner(trial: false))
             {
                 ChallengeMode challenge = StartAndScore(runner, 1600f);
-                runner.RunUntil(() => (bool)Field(challenge, "madeHighScore") ? "" : null, "the offer to submit", 3000);
+                runner.RunUntil(() => (bool)GameRunner.Field(challenge, "madeHighScore") ? "" : null, "the offer to submit", 3000);
                 runner.Press(0, "DPadRight");
                 runner.Press(0, "A");
-                runner.RunUntil(() => (bool)Field(challenge, "gameFinished") ? null : "", "a new run", 600);
+                runner.RunUntil(() => (bool)GameRunner.Field(challenge, "gameFinished") ? null : "", "a new run", 600);
                 Assert.Same(challenge, runner.Screen<ChallengeMode>());
                 Assert.Equal(1500, Highscore.highscoreData.score[8]);
                 Assert.DoesNotContain("Your name here", File.ReadAllText(Path.Combine(runner.Saves, "HighScores", "HighScores.BAC")));
@@ -116,10 +111,10 @@ namespace Stealer.Tests
                 StartAndScore(runner, 2001f);
                 MainMenu menu = runner.RunUntil<MainMenu>();
                 Assert.Null(runner.Screen<ChallengeMode>());
-                Assert.Equal("ShowMessage", Field(menu, "currentState").ToString());
-                Assert.True((bool)Field(menu, "showMarketPlaceFromChallengeMode"));
+                Assert.Equal("ShowMessage", GameRunner.Field(menu, "currentState").ToString());
+                Assert.True((bool)GameRunner.Field(menu, "showMarketPlaceFromChallengeMode"));
                 runner.Press(0, "A");
-                Assert.Equal("None", Field(menu, "currentState").ToString());
+                Assert.Equal("None", GameRunner.Field(menu, "currentState").ToString());
             }
         }
     }

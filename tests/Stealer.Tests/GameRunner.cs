@@ -96,6 +96,12 @@ namespace Stealer.Tests
                 string.Join(", ", Game.Components.Select(c => c.GetType().Name)));
         }
 
+        /// <summary>A private field of the game's (or MonoGame's) objects, as the tests look into them.</summary>
+        public static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+        }
+
         public T Screen<T>() where T : class
         {
             return Game.Components.OfType<T>().FirstOrDefault();

@@ -1,4 +1,3 @@
-using System.Reflection;
 using Xunit;
 
 namespace Stealer.Tests
@@ -7,7 +6,7 @@ namespace Stealer.Tests
     {
         static int Choice(object menu)
         {
-            return (int)menu.GetType().GetField("choosed", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+            return (int)GameRunner.Field(menu, "choosed");
         }
 
         [Fact]

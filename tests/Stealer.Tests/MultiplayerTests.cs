@@ -1,4 +1,3 @@
-using System.Reflection;
 using Xunit;
 
 namespace Stealer.Tests
@@ -8,11 +7,6 @@ namespace Stealer.Tests
     /// </summary>
     public class MultiplayerTests
     {
-        static object Field(object o, string name)
-        {
-            return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
-        }
-
         static Multiplayer Start(GameRunner runner)
         {
             runner.RunUntil<MainMenu>();
@@ -21,15 +15,15 @@ namespace Stealer.Tests
             Multiplayer multi = runner.RunUntil<Multiplayer>();
             Assert.Equal(BaseGame.gameStates.MultiPlayer, runner.Game.CurrentGameState);
             runner.Press(1, "A");
-            Assert.False((bool)Field(multi, "showMultiplayerPage"));
+            Assert.False((bool)GameRunner.Field(multi, "showMultiplayerPage"));
             return multi;
         }
 
         /// <summary>Plays until the game names a winner; player 2's first roof is made endless, so that he outlives player 1.</summary>
         static int PlayRound(GameRunner runner, Multiplayer multi)
         {
-            ((ScrollingLevel)Field(multi, "scrollingLevel2")).GetBlocks()[0].rectangle.Width = 1000000;
-            return runner.RunUntil(() => (int)Field(multi, "winner") != 0 ? (object)Field(multi, "winner") : null, "a winner", 1500) is int winner ? winner : 0;
+            ((ScrollingLevel)GameRunner.Field(multi, "scrollingLevel2")).GetBlocks()[0].rectangle.Width = 1000000;
+            return runner.RunUntil(() => (int)GameRunner.Field(multi, "winner") != 0 ? (object)GameRunner.Field(multi, "winner") : null, "a winner", 1500) is int winner ? winner : 0;
         }
 
         [Fact]
@@ -39,7 +33,7 @@ namespace Stealer.Tests
             {
                 Multiplayer multi = Start(runner);
                 Assert.Equal(2, PlayRound(runner, multi));
-                Assert.True(((Player)Field(multi, "player")).die);
+                Assert.True(((Player)GameRunner.Field(multi, "player")).die);
                 Assert.False(multi.Player2.die);
                 Assert.True(runner.Game.GamePaused());
 
@@ -63,7 +57,7 @@ namespace Stealer.Tests
 
                 runner.Press(1, "A");
                 runner.RunUntil(() => multi.Player2 != oldPlayer2 ? multi : null, "a new round", 600);
-                Assert.Equal(0, (int)Field(multi, "winner"));
+                Assert.Equal(0, (int)GameRunner.Field(multi, "winner"));
                 Assert.False(runner.Game.GamePaused());
                 Assert.Equal(1, multi.Player2.ControlGamePad);
 

@@ -61,7 +61,7 @@ namespace Stealer.Tests
                 Choose<MainMenu>(runner, 5);
                 runner.Frames(2);
                 object platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(runner.Game);
-                Assert.NotEqual(0, platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform));
+                Assert.NotEqual(0, GameRunner.Field(platform, "_isExiting"));
             }
         }
     }
