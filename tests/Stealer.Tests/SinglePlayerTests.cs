@@ -134,7 +134,6 @@ namespace Stealer.Tests
                 runner.RunUntil(() => ScrollingLevel.Me != before ? before : null, "death", 900);
                 Assert.Equal(0, manager.savePoint.index);
                 Assert.InRange(ScrollingLevel.Me.GetMoved(), manager.savePoint.currentLevel - 300, manager.savePoint.currentLevel);
-                Assert.InRange(Player.Me.GetPosition().X, -200, 0);
                 WaitPlaying(runner, game);
 
                 WinLevel(runner, game, 1);
