@@ -99,7 +99,12 @@ namespace Stealer.Tests
         /// <summary>A private field of the game's (or MonoGame's) objects, as the tests look into them.</summary>
         public static object Field(object o, string name)
         {
-            return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(o);
+            for (Type type = o.GetType(); ; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+                if (field != null)
+                    return field.GetValue(o);
+            }
         }
 
         public T Screen<T>() where T : class
@@ -121,10 +126,10 @@ namespace Stealer.Tests
         {
             Buttons pressed = (Buttons)Enum.Parse(typeof(Buttons), button);
             Pad(pad + " " + button + " 1");
-            RunUntil(() => DrateDex.controller.ButtonPressed(pressed, pad) ? "" : null, button + " down on pad " + pad, 200);
+            RunUntil(() => GamePad.GetState(pad).IsButtonDown(pressed) ? "" : null, button + " down on pad " + pad, 200);
             Frame();
             Pad(pad + " " + button + " 0");
-            RunUntil(() => DrateDex.controller.ButtonUp(pressed, pad) ? "" : null, button + " up on pad " + pad, 200);
+            RunUntil(() => GamePad.GetState(pad).IsButtonUp(pressed) ? "" : null, button + " up on pad " + pad, 200);
             Frame();
         }
 

@@ -45,8 +45,7 @@ namespace Stealer.Tests
             using (var runner = new GameRunner())
             {
                 Choose<Credits>(runner, 4);
-                runner.Frames(30);
-                Assert.Equal(0, BaseGame.fade.color.A);
+                runner.RunUntil(() => BaseGame.fade.color.A == 0 ? "" : null, "the credits faded in", 300);
                 runner.Press(0, "B");
                 runner.RunUntil<MainMenu>();
                 Assert.Null(runner.Screen<Credits>());

@@ -14,25 +14,6 @@ namespace Stealer.Tests
     /// </summary>
     public class SinglePlayerTests
     {
-        static object Field(object o, string name)
-        {
-            for (Type t = o.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static);
-                if (f != null)
-                    return f.GetValue(o);
-            }
-            throw new MissingFieldException(name);
-        }
-
-        static void Tap(GameRunner runner, string button, int pad = 0)
-        {
-            runner.Pad(pad + " " + button + " 1");
-            runner.Frames(2);
-            runner.Pad(pad + " " + button + " 0");
-            runner.Frames(2);
-        }
-
         /// <summary>From the main menu to the chosen level (Down in the level list), until the player runs.</summary>
         static SinglePlayer Start(GameRunner runner, int downs, int achievedLevel = 0)
         {
@@ -43,12 +24,12 @@ namespace Stealer.Tests
             }
             runner.RunUntil<MainMenu>();
             runner.Frames(3);
-            Tap(runner, "A");
+            runner.Press(0, "A");
             runner.RunUntil<SingleplayerMenu>();
             runner.Frames(3);
             for (int i = 0; i < downs; i++)
-                Tap(runner, "DPadDown");
-            Tap(runner, "A");
+                runner.Press(0, "DPadDown");
+            runner.Press(0, "A");
             SinglePlayer game = runner.RunUntil<SinglePlayer>();
             WaitPlaying(runner, game);
             return game;
@@ -58,22 +39,23 @@ namespace Stealer.Tests
         {
             runner.RunUntil(() =>
             {
-                if ((bool)Field(game, "drawNotifcation") && Field(game, "currentLoadState").ToString() == "GameStarted")
-                    Tap(runner, "A");
-                return Field(game, "currentGameState").ToString() == "Playing" ? game : null;
+                if ((bool)GameRunner.Field(game, "drawNotifcation") && GameRunner.Field(game, "currentLoadState").ToString() == "GameStarted")
+                    runner.Press(0, "A");
+                return GameRunner.Field(game, "currentGameState").ToString() == "Playing" ? game : null;
             }, "play", 900);
         }
 
         static CheckPointsManager CheckPoints(SinglePlayer game)
         {
-            return (CheckPointsManager)Field(game, "checkPointManager");
+            return (CheckPointsManager)GameRunner.Field(game, "checkPointManager");
         }
 
         /// <summary>Saves the last checkpoint as if the player had passed it, then lets him die; returns once the level is rebuilt.</summary>
         static void RestartAtLastCheckPoint(GameRunner runner, SinglePlayer game)
         {
             CheckPointsManager manager = CheckPoints(game);
-            runner.RunUntil(() => manager.checkPoints.All(c => c.X < 0 || c.X > Player.Me.GetPosition().X) ? manager : null, "no checkpoint behind");
+            //the game keeps a save only once the camera has moved (CheckPointsManager.ApplySave)
+            runner.RunUntil(() => manager.checkPoints.All(c => c.X < 0 || c.X > Player.Me.GetPosition().X) && BaseGame.Me.camera2D.position != Vector2.Zero ? manager : null, "no checkpoint behind");
             int last = manager.checkPoints.Count - 1;
             manager.savePoint.currentCheckPoint = manager.checkPoints[last];
             manager.savePoint.currentLevel = ScrollingLevel.Me.GetMoved() + Player.Me.GetPosition().X - manager.checkPoints[last].X;
@@ -86,9 +68,9 @@ namespace Stealer.Tests
 
         static void WinLevel(GameRunner runner, SinglePlayer game, int level)
         {
-            Assert.Equal(level, Field(game, "currentLevel"));
+            Assert.Equal(level, GameRunner.Field(game, "currentLevel"));
             RestartAtLastCheckPoint(runner, game);
-            runner.RunUntil(() => (int)Field(game, "currentLevel") == level + 1 ? game : null, "level " + level + " won", 1500);
+            runner.RunUntil(() => (int)GameRunner.Field(game, "currentLevel") == level + 1 ? game : null, "level " + level + " won", 1500);
         }
 
         [Fact]
@@ -106,7 +88,7 @@ namespace Stealer.Tests
                     if (lesson.instructions == null)
                         break;
                     seen.Add(lesson.instructions);
-                    Tap(runner, lesson.DeActiveButton1.ToString());
+                    runner.Press(0, lesson.DeActiveButton1.ToString());
                     Assert.False(lesson.active);
                     //the wall jump itself is not played here: the level goes on from the checkpoint on top of the wall
                     if (lesson.DeActiveButton1 == Microsoft.Xna.Framework.Input.Buttons.DPadLeft)
@@ -115,7 +97,7 @@ namespace Stealer.Tests
                 Assert.Equal(new[] { "Use A Button to jump", "Press A two times for double jump", "Hold A to jump higher", "Use RT button to slide",
                     "Use X Button to throw knives", "Use LB to slow down when slowing bar is full", "Use RB to boost when you have full energy",
                     "First jump toward the building", "Then Hold left on the d-pad or left stick", "You are ready, catch the thief !" }, seen.Distinct());
-                Assert.Equal(1, Field(game, "currentLevel"));
+                Assert.Equal(1, GameRunner.Field(game, "currentLevel"));
                 runner.RunUntil(() => ScrollingLevel.Me.levelLength > 0 ? game : null, "level 1", 900);
             }
         }
@@ -143,9 +125,9 @@ namespace Stealer.Tests
             {
                 runner.RunUntil<MainMenu>();
                 runner.Frames(3);
-                Tap(runner, "A");
+                runner.Press(0, "A");
                 SingleplayerMenu menu = runner.RunUntil<SingleplayerMenu>();
-                Assert.Equal(2, Field(menu, "achievedLevel"));
+                Assert.Equal(2, GameRunner.Field(menu, "achievedLevel"));
             }
         }
 
@@ -158,22 +140,22 @@ namespace Stealer.Tests
                 Directory.CreateDirectory(Path.Combine(runner.Saves, "AchievedLevel"));
                 File.WriteAllText(Path.Combine(runner.Saves, "AchievedLevel", "achievedLevel.BAC"), "4\n");
                 runner.Frames(3);
-                Tap(runner, "A");
+                runner.Press(0, "A");
                 runner.RunUntil<SingleplayerMenu>();
                 runner.Frames(3);
                 for (int i = 0; i < 3; i++)
-                    Tap(runner, "DPadDown");
-                Tap(runner, "A");
+                    runner.Press(0, "DPadDown");
+                runner.Press(0, "A");
                 runner.Frames(10);
                 Assert.Null(runner.Screen<SinglePlayer>());
-                Tap(runner, "DPadUp");
-                Tap(runner, "A");
+                runner.Press(0, "DPadUp");
+                runner.Press(0, "A");
                 SinglePlayer game = runner.RunUntil<SinglePlayer>();
                 WaitPlaying(runner, game);
                 WinLevel(runner, game, 3);
                 MainMenu menu = runner.RunUntil<MainMenu>();
                 Assert.Null(runner.Screen<SinglePlayer>());
-                Assert.Equal("ShowMessage", Field(menu, "currentState").ToString());
+                Assert.Equal("ShowMessage", GameRunner.Field(menu, "currentState").ToString());
             }
         }
 
@@ -197,26 +179,65 @@ namespace Stealer.Tests
                 runner.Pad("0 detach");
                 runner.Frames(3);
                 Assert.True(BaseGame.Me.GamePaused());
-                Tap(runner, "A", 1);
-                Tap(runner, "A", 1);
+                runner.Press(1, "A");
+                runner.Press(1, "A");
                 Assert.False(BaseGame.Me.GamePaused());
 
                 runner.Pad("0 attach", "1 detach");
                 runner.Frames(3);
-                Tap(runner, "A", 0);
-                Tap(runner, "DPadDown", 0);
-                Tap(runner, "A", 0);
+                runner.Press(0, "A");
+                runner.Press(0, "DPadDown");
+                runner.Press(0, "A");
                 runner.RunUntil<ControlsMenu>();
-                Tap(runner, "B", 0);
+                runner.Press(0, "B");
                 runner.Pad("1 attach");
                 Assert.Null(runner.Screen<ControlsMenu>());
                 Assert.Same(game, runner.Screen<SinglePlayer>());
                 Assert.True(BaseGame.Me.GamePaused());
 
-                Tap(runner, "DPadDown", 0);
-                Tap(runner, "A", 0);
+                runner.Press(0, "DPadDown");
+                runner.Press(0, "A");
                 runner.RunUntil<MainMenu>();
                 Assert.Null(runner.Screen<SinglePlayer>());
+            }
+        }
+        /// <summary>Holds a button of pad 0 until the player shows he acted on it.</summary>
+        static void Act(GameRunner runner, string button, Func<bool> acted)
+        {
+            runner.Pad("0 " + button + " 1");
+            runner.RunUntil(() => acted() ? "" : null, button + " acted on", 300);
+            runner.Pad("0 " + button + " 0");
+        }
+
+        static void RunningAgain(GameRunner runner)
+        {
+            runner.RunUntil(() => Player.Me.GetCurrentState() == Player.TextureStates.move && Player.Me.GetSpeedState() == Player.MovingStates.usual ? "" : null, "running", 600);
+        }
+
+        [Fact]
+        public void ThePadMakesThePlayerJumpSlideThrowBoostAndSlowDown()
+        {
+            using (var runner = new GameRunner(trial: false))
+            {
+                SinglePlayer game = Start(runner, 1);
+                //a long first roof, so that he stays on it meanwhile
+                ScrollingLevel.Me.GetBlocks()[1].rectangle.Width = 100000;
+                RunningAgain(runner);
+                Act(runner, "A", () => Player.Me.GetVelocty().Y < 0);
+                RunningAgain(runner);
+                Act(runner, "RightTrigger", () => Player.Me.GetCurrentState() == Player.TextureStates.dash);
+                RunningAgain(runner);
+                Player.Me.SetKnives(3);
+                Act(runner, "X", () => Player.Me.GetCurrentState() == Player.TextureStates.throwing);
+                RunningAgain(runner);
+                EnergyBarsManager.Me.value = 100;
+                Act(runner, "RightShoulder", () => Player.Me.GetSpeedState() == Player.MovingStates.fast);
+                EnergyBarsManager.Me.value = 1;
+                RunningAgain(runner);
+                SlowingBar.Me.Fill();
+                Act(runner, "LeftShoulder", () => Player.Me.GetSpeedState() == Player.MovingStates.slow);
+                Assert.Same(game, runner.Screen<SinglePlayer>());
+                Assert.False(Player.Me.die);
             }
         }
     }
