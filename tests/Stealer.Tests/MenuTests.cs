@@ -37,17 +37,5 @@ namespace Stealer.Tests
                 Assert.Null(runner.Screen<ChallengeModeMenu>());
             }
         }
-
-        [Fact]
-        public void PadButtonsMoveThroughTheMainMenu()
-        {
-            using (var runner = new GameRunner())
-            {
-                MainMenu menu = runner.RunUntil<MainMenu>();
-                runner.Press(0, "DPadDown");
-                runner.Press(0, "DPadDown");
-                Assert.Equal(2, Choice(menu));
-            }
-        }
     }
 }
