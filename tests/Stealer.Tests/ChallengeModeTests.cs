@@ -22,11 +22,7 @@ namespace Stealer.Tests
         /// <summary>Main menu → "Challenge Mode", then the entry of that menu at index choice.</summary>
         static void Choose(GameRunner runner, int choice)
         {
-            runner.RunUntil<MainMenu>();
-            runner.Press(0, "DPadDown");
-            runner.Press(0, "DPadDown");
-            runner.Press(0, "A");
-            runner.RunUntil<ChallengeModeMenu>();
+            runner.Choose<ChallengeModeMenu>(2);
             for (int i = 0; i < choice; i++)
                 runner.Press(0, "DPadDown");
             runner.Press(0, "A");

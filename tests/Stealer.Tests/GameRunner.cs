@@ -107,6 +107,16 @@ namespace Stealer.Tests
             }
         }
 
+        /// <summary>From the main menu, chooses its entry (0 Singleplayer … 5 Exit) with pad 0, until that screen runs.</summary>
+        public T Choose<T>(int entry) where T : class
+        {
+            RunUntil<MainMenu>();
+            for (int i = 0; i < entry; i++)
+                Press(0, "DPadDown");
+            Press(0, "A");
+            return RunUntil<T>();
+        }
+
         public T Screen<T>() where T : class
         {
             return Game.Components.OfType<T>().FirstOrDefault();

@@ -9,10 +9,7 @@ namespace Stealer.Tests
     {
         static Multiplayer Start(GameRunner runner)
         {
-            runner.RunUntil<MainMenu>();
-            runner.Press(0, "DPadDown");
-            runner.Press(0, "A");
-            Multiplayer multi = runner.RunUntil<Multiplayer>();
+            Multiplayer multi = runner.Choose<Multiplayer>(1);
             Assert.Equal(BaseGame.gameStates.MultiPlayer, runner.Game.CurrentGameState);
             runner.Press(1, "A");
             Assert.False((bool)GameRunner.Field(multi, "showMultiplayerPage"));

@@ -6,21 +6,12 @@ namespace Stealer.Tests
     /// <summary>The screens the main menu opens, chosen with the pad as a player does.</summary>
     public class ScreenTests
     {
-        static T Choose<T>(GameRunner runner, int entry) where T : class
-        {
-            runner.RunUntil<MainMenu>();
-            for (int i = 0; i < entry; i++)
-                runner.Press(0, "DPadDown");
-            runner.Press(0, "A");
-            return runner.RunUntil<T>();
-        }
-
         [Fact]
         public void TheLevelListOpensAndBackLeadsToTheMainMenu()
         {
             using (var runner = new GameRunner())
             {
-                Choose<SingleplayerMenu>(runner, 0);
+                runner.Choose<SingleplayerMenu>(0);
                 runner.Press(0, "Back");
                 runner.RunUntil<MainMenu>();
                 Assert.Null(runner.Screen<SingleplayerMenu>());
@@ -32,7 +23,7 @@ namespace Stealer.Tests
         {
             using (var runner = new GameRunner())
             {
-                Choose<ControlsMenu>(runner, 3);
+                runner.Choose<ControlsMenu>(3);
                 runner.Press(0, "A");
                 runner.RunUntil<MainMenu>();
                 Assert.Null(runner.Screen<ControlsMenu>());
@@ -44,7 +35,7 @@ namespace Stealer.Tests
         {
             using (var runner = new GameRunner())
             {
-                Choose<Credits>(runner, 4);
+                runner.Choose<Credits>(4);
                 runner.RunUntil(() => BaseGame.fade.color.A == 0 ? "" : null, "the credits faded in", 300);
                 runner.Press(0, "B");
                 runner.RunUntil<MainMenu>();
@@ -57,7 +48,7 @@ namespace Stealer.Tests
         {
             using (var runner = new GameRunner())
             {
-                Choose<MainMenu>(runner, 5);
+                runner.Choose<MainMenu>(5);
                 runner.Frames(2);
                 object platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(runner.Game);
                 Assert.NotEqual(0, GameRunner.Field(platform, "_isExiting"));

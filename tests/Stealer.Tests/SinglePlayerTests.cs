@@ -22,11 +22,7 @@ namespace Stealer.Tests
                 Directory.CreateDirectory(Path.Combine(runner.Saves, "AchievedLevel"));
                 File.WriteAllText(Path.Combine(runner.Saves, "AchievedLevel", "achievedLevel.BAC"), achievedLevel + "\n");
             }
-            runner.RunUntil<MainMenu>();
-            runner.Frames(3);
-            runner.Press(0, "A");
-            runner.RunUntil<SingleplayerMenu>();
-            runner.Frames(3);
+            runner.Choose<SingleplayerMenu>(0);
             for (int i = 0; i < downs; i++)
                 runner.Press(0, "DPadDown");
             runner.Press(0, "A");
@@ -123,10 +119,7 @@ namespace Stealer.Tests
             }
             using (var runner = new GameRunner(saves: saves))
             {
-                runner.RunUntil<MainMenu>();
-                runner.Frames(3);
-                runner.Press(0, "A");
-                SingleplayerMenu menu = runner.RunUntil<SingleplayerMenu>();
+                SingleplayerMenu menu = runner.Choose<SingleplayerMenu>(0);
                 Assert.Equal(2, GameRunner.Field(menu, "achievedLevel"));
             }
         }
@@ -136,13 +129,9 @@ namespace Stealer.Tests
         {
             using (var runner = new GameRunner(trial: true))
             {
-                runner.RunUntil<MainMenu>();
                 Directory.CreateDirectory(Path.Combine(runner.Saves, "AchievedLevel"));
                 File.WriteAllText(Path.Combine(runner.Saves, "AchievedLevel", "achievedLevel.BAC"), "4\n");
-                runner.Frames(3);
-                runner.Press(0, "A");
-                runner.RunUntil<SingleplayerMenu>();
-                runner.Frames(3);
+                runner.Choose<SingleplayerMenu>(0);
                 for (int i = 0; i < 3; i++)
                     runner.Press(0, "DPadDown");
                 runner.Press(0, "A");
