@@ -160,6 +160,24 @@ namespace Stealer.Tests
         }
 
         [Fact]
+        public void AnEvenLevelStartsWithTheJumpOutOfTheWindowOntoTheFirstRoof()
+        {
+            using (var runner = new GameRunner(trial: false))
+            {
+                //he runs inside the start building, breaks its glass and jumps out
+                SinglePlayer game = Start(runner, 2, achievedLevel: 2);
+                Rectangle firstRoof = ScrollingLevel.Me.GetBlocks()[1].rectangle;
+                runner.RunUntil(() =>
+                {
+                    Rectangle roof = ScrollingLevel.Me.GetBlocks()[1].rectangle;
+                    return roof.X < Player.Me.GetPosition().X && CollisionManager.onGround() && Player.Me.GetVelocty().Y == 0 ? game : null;
+                }, "on the first roof", 300);
+                Assert.InRange(Player.Me.GetPosition().Y + 70, firstRoof.Y - 2, firstRoof.Y + 2);
+                Assert.False(Player.Me.die || Player.Me.CollisionWithBuilding);
+            }
+        }
+
+        [Fact]
         public void ThePauseMenuReturnsShowsTheControlsAndExits()
         {
             using (var runner = new GameRunner())
