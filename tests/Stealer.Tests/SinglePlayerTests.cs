@@ -166,13 +166,12 @@ namespace Stealer.Tests
             {
                 //he runs inside the start building, breaks its glass and jumps out
                 SinglePlayer game = Start(runner, 2, achievedLevel: 2);
-                Rectangle firstRoof = ScrollingLevel.Me.GetBlocks()[1].rectangle;
-                runner.RunUntil(() =>
-                {
-                    Rectangle roof = ScrollingLevel.Me.GetBlocks()[1].rectangle;
-                    return roof.X < Player.Me.GetPosition().X && CollisionManager.onGround() && Player.Me.GetVelocty().Y == 0 ? game : null;
-                }, "on the first roof", 300);
-                Assert.InRange(Player.Me.GetPosition().Y + 70, firstRoof.Y - 2, firstRoof.Y + 2);
+                Block firstRoof = ScrollingLevel.Me.GetBlocks()[1];
+                runner.RunUntil(() => firstRoof.rectangle.X < Player.Me.GetPosition().X && CollisionManager.onGround() && Player.Me.GetVelocty().Y == 0 ? game : null,
+                    "on the first roof", 300);
+                DrateDex.AnimateTexture running = Player.Me.GetRunningTexture();
+                float feet = running.position.Y + running.SourceHeight - running.heightDecrease;
+                Assert.InRange(feet, firstRoof.rectangle.Y - 2, firstRoof.rectangle.Y + 2);
                 Assert.False(Player.Me.die || Player.Me.CollisionWithBuilding);
             }
         }
