@@ -16,10 +16,19 @@ namespace Stealer.Tests
             return multi;
         }
 
-        /// <summary>Plays until the game names a winner; player 2's first roof is made endless, so that he outlives player 1.</summary>
+        /// <summary>
+        /// Plays until the game names a winner; player 2's first roof is made endless and the roofs, dishes, planes, rockets and cops
+        /// already placed after it are taken away, so that nothing stands in his way and he outlives player 1.
+        /// </summary>
         static int PlayRound(GameRunner runner, Multiplayer multi)
         {
-            ((ScrollingLevel)GameRunner.Field(multi, "scrollingLevel2")).GetBlocks()[0].rectangle.Width = 1000000;
+            var blocks = ((ScrollingLevel)GameRunner.Field(multi, "scrollingLevel2")).GetBlocks();
+            blocks[0].rectangle.Width = 1000000;
+            blocks.RemoveRange(1, blocks.Count - 1);
+            ((ConstraintsManager)GameRunner.Field(multi, "constraintsManager2")).GetConstraints().Clear();
+            ((PlaneManager)GameRunner.Field(multi, "planeManager2")).GetPlanes().Clear();
+            ((RocketManager)GameRunner.Field(multi, "rocketManager2")).GetRockets().Clear();
+            ((CopsManager)GameRunner.Field(multi, "copsManager2")).GetCops().Clear();
             return runner.RunUntil(() => (int)GameRunner.Field(multi, "winner") != 0 ? (object)GameRunner.Field(multi, "winner") : null, "a winner", 1500) is int winner ? winner : 0;
         }
 
