@@ -46,17 +46,17 @@ namespace Stealer.Tests
             return (CheckPointsManager)GameRunner.Field(game, "checkPointManager");
         }
 
-        /// <summary>Saves the last checkpoint as if the player had passed it, then lets him die; returns once the level is rebuilt.</summary>
-        static void RestartAtLastCheckPoint(GameRunner runner, SinglePlayer game)
+        /// <summary>Saves the last checkpoint (or the one at index) as if the player had passed it, then lets him die; returns once the level is rebuilt.</summary>
+        static void RestartAtLastCheckPoint(GameRunner runner, SinglePlayer game, int index = -1)
         {
             CheckPointsManager manager = CheckPoints(game);
             //the game keeps a save only once the camera has moved (CheckPointsManager.ApplySave)
             runner.RunUntil(() => manager.checkPoints.All(c => c.X < 0 || c.X > Player.Me.GetPosition().X) && BaseGame.Me.camera2D.position != Vector2.Zero ? manager : null, "no checkpoint behind");
-            int last = manager.checkPoints.Count - 1;
-            manager.savePoint.currentCheckPoint = manager.checkPoints[last];
-            manager.savePoint.currentLevel = ScrollingLevel.Me.GetMoved() + Player.Me.GetPosition().X - manager.checkPoints[last].X;
+            int saved = index < 0 ? manager.checkPoints.Count - 1 : index;
+            manager.savePoint.currentCheckPoint = manager.checkPoints[saved];
+            manager.savePoint.currentLevel = ScrollingLevel.Me.GetMoved() + Player.Me.GetPosition().X - manager.checkPoints[saved].X;
             manager.savePoint.cameraPosition = BaseGame.Me.camera2D.position;
-            manager.savePoint.index = last;
+            manager.savePoint.index = saved;
             ScrollingLevel before = ScrollingLevel.Me;
             Player.Me.Die();
             runner.RunUntil(() => ScrollingLevel.Me != before ? before : null, "restart");
@@ -156,6 +156,45 @@ namespace Stealer.Tests
                 SinglePlayer game = Start(runner, 10, achievedLevel: 10);
                 WinLevel(runner, game, 10);
                 runner.RunUntil<Won>();
+            }
+        }
+
+        /// <summary>Waits until the thief can jump and the moment has come, then jumps as high as the pad allows (a second press right after the first makes it a double jump).</summary>
+        static void JumpWhen(GameRunner runner, Func<float, bool> moment, bool doubleJump)
+        {
+            runner.RunUntil(() => CollisionManager.onGroundDistance() && Player.Me.GetVelocty().Y >= 0 && moment(Player.Me.GetRunningTexture().position.X) ? "" : null, "the moment to jump");
+            runner.Pad("0 A 1");
+            runner.Frames(8);
+            runner.Pad("0 A 0");
+            if (doubleJump)
+            {
+                runner.Frames(2);
+                runner.Press(0, "A");
+            }
+        }
+
+        [Fact]
+        public void AfterARestartAtItsSecondCheckPointLevelTensRocketIsJumpedAndSoIsTheGapAfterIt()
+        {
+            using (var runner = new GameRunner(trial: false))
+            {
+                SinglePlayer game = Start(runner, 10, achievedLevel: 10);
+                RestartAtLastCheckPoint(runner, game, 1);
+                WaitPlaying(runner, game);
+                //one update a frame, so that each jump starts where it is asked for
+                runner.Game.MaxElapsedTime = runner.Game.TargetElapsedTime;
+                List<Block> roofs = ScrollingLevel.Me.GetBlocks();
+                Block roof = roofs.First(b => b.rectangle.Right > Player.Me.GetPosition().X), next = roofs[roofs.IndexOf(roof) + 1];
+                Cop cop = CopsManager.Me.GetCops().First(c => c.rectangle.X > Player.Me.GetPosition().X);
+                Rocket rocket = RocketManager.Me.GetRockets().Single();
+
+                //he comes back without knives: a full jump over the cop, then a double jump while the rocket is still some 300 ahead
+                JumpWhen(runner, x => cop.rectangle.X - x < 200, false);
+                JumpWhen(runner, x => rocket.rectangle.X - x < 330, true);
+                JumpWhen(runner, x => roof.rectangle.Right - x < 150, true);
+                runner.RunUntil(() => next.rectangle.X < Player.Me.GetPosition().X && CollisionManager.onGround() ? "" : null, "on the roof after the gap", 300);
+                Assert.True(rocket.crashed);
+                Assert.False(Player.Me.die || Player.Me.CollisionWithBuilding);
             }
         }
 
