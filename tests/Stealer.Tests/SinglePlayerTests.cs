@@ -199,6 +199,27 @@ namespace Stealer.Tests
         }
 
         [Fact]
+        public void OnLevelSevenTheThiefSlidesUnderThePlane()
+        {
+            using (var runner = new GameRunner(trial: false))
+            {
+                Start(runner, 7, achievedLevel: 7);
+                runner.Game.MaxElapsedTime = runner.Game.TargetElapsedTime;
+                Block roof = ScrollingLevel.Me.GetBlocks().First(b => b.rectangle.Right > Player.Me.GetPosition().X + 1000);
+                Cop cop = CopsManager.Me.GetCops().First();
+                Plane plane = PlaneManager.Me.GetPlanes().Single();
+
+                //a jump over the cop, a double jump over the gap, then the slide once the plane flies some 340 ahead: sliding, his box passes under it
+                JumpWhen(runner, x => cop.rectangle.X - x < 200, false);
+                JumpWhen(runner, x => roof.rectangle.Right - x < 150, true);
+                runner.RunUntil(() => plane.rectangle.X - Player.Me.GetRunningTexture().position.X < 340 ? "" : null, "the plane near", 600);
+                Act(runner, "RightTrigger", () => Player.Me.GetCurrentState() == Player.TextureStates.dash);
+                runner.RunUntil(() => Player.Me.die || plane.rectangle.Right < Player.Me.GetPosition().X ? "" : null, "the plane behind", 300);
+                Assert.False(Player.Me.die || Player.Me.CollisionWithBuilding);
+            }
+        }
+
+        [Fact]
         public void AnEvenLevelStartsWithTheJumpOutOfTheWindowOntoTheFirstRoof()
         {
             using (var runner = new GameRunner(trial: false))
