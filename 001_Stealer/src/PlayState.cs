@@ -333,7 +333,7 @@ namespace Stealer
         }
         protected void UpdateGame(ref float timeDelta)
         {
-            if (player.GetSpeedState() != Player.MovingStates.slow && player.GetState() != Player.TextureStates.inverseJumping && scrollingLevel.speed < maxSpeed)
+            if (player.GetSpeedState() != Player.MovingStates.slow && player.GetState() != Player.TextureStates.inverseJumping && scrollingLevel.speed < maxSpeed && scrollingLevel.speed > 0)
             {
                 speedTimer += timeDelta / (float)scrollingLevel.speed * 10;
             }

@@ -1,3 +1,4 @@
+using Microsoft.Xna.Framework;
 using Xunit;
 
 namespace Stealer.Tests
@@ -38,6 +39,15 @@ namespace Stealer.Tests
             using (var runner = new GameRunner())
             {
                 Multiplayer multi = Start(runner);
+                //a cop of player 2's that a knife hits falls down, as player 1's do
+                CopsManager cops = CopsManager.Me = (CopsManager)GameRunner.Field(multi, "copsManager2");
+                cops.Add(new Vector2(3000, 0));
+                Cop cop = cops.GetCops()[cops.GetCops().Count - 1];
+                cop.Die();
+                DrateDex.AAnimateTexture fall = cops.aAnimatorManager.GetTexture("CopDie" + cop.animationIndex);
+                runner.Frames(10);
+                Assert.True(fall.currentRow > 1 || fall.currentColumn > 0);
+
                 Assert.Equal(2, PlayRound(runner, multi));
                 Assert.True(((Player)GameRunner.Field(multi, "player")).die);
                 Assert.False(multi.Player2.die);

@@ -109,6 +109,11 @@ namespace Stealer.Tests
                 //nothing pressed: he passes the first checkpoint and falls into the first gap
                 CheckPointsManager manager = CheckPoints(game);
                 ScrollingLevel before = ScrollingLevel.Me;
+                //he hits the next roof's wall: the level stands still while he falls
+                runner.RunUntil(() => Player.Me.CollisionWithBuilding ? "" : null, "the wall", 900);
+                float moved = ScrollingLevel.Me.GetMoved();
+                runner.Frames(10);
+                Assert.Equal(moved, ScrollingLevel.Me.GetMoved());
                 runner.RunUntil(() => ScrollingLevel.Me != before ? before : null, "death", 900);
                 Assert.Equal(0, manager.savePoint.index);
                 Assert.InRange(ScrollingLevel.Me.GetMoved(), manager.savePoint.currentLevel - 300, manager.savePoint.currentLevel);
@@ -286,8 +291,14 @@ namespace Stealer.Tests
             using (var runner = new GameRunner(trial: false))
             {
                 SinglePlayer game = Start(runner, 1);
-                //a long first roof, so that he stays on it meanwhile
-                ScrollingLevel.Me.GetBlocks()[1].rectangle.Width = 100000;
+                //a long first roof with nothing on or after it, so that he stays on it meanwhile
+                List<Block> roofs = ScrollingLevel.Me.GetBlocks();
+                roofs[1].rectangle.Width = 100000;
+                roofs.RemoveRange(2, roofs.Count - 2);
+                ConstraintsManager.Me.GetConstraints().Clear();
+                CopsManager.Me.GetCops().Clear();
+                PlaneManager.Me.GetPlanes().Clear();
+                RocketManager.Me.GetRockets().Clear();
                 RunningAgain(runner);
                 Act(runner, "A", () => Player.Me.GetVelocty().Y < 0);
                 RunningAgain(runner);
@@ -296,12 +307,24 @@ namespace Stealer.Tests
                 Player.Me.SetKnives(3);
                 Act(runner, "X", () => Player.Me.GetCurrentState() == Player.TextureStates.throwing);
                 RunningAgain(runner);
+
+                //at full speed the level speeds up no more: the boost gives back the speed and the running pace it changed
+                ScrollingLevel.Me.speed = game.MaxSpeed;
+                float pace = Player.Me.GetRunningTexture().Speed;
                 EnergyBarsManager.Me.value = 100;
                 Act(runner, "RightShoulder", () => Player.Me.GetSpeedState() == Player.MovingStates.fast);
                 EnergyBarsManager.Me.value = 1;
                 RunningAgain(runner);
+                Assert.Equal(pace, Player.Me.GetRunningTexture().Speed, 4);
+                Assert.Equal(game.MaxSpeed, ScrollingLevel.Me.speed);
+
+                //slowing down while sliding: the slide ends first, and takes its own speed with it
+                Act(runner, "RightTrigger", () => Player.Me.GetCurrentState() == Player.TextureStates.dash);
                 SlowingBar.Me.Fill();
                 Act(runner, "LeftShoulder", () => Player.Me.GetSpeedState() == Player.MovingStates.slow);
+                Assert.Equal(Player.TextureStates.dash, Player.Me.GetCurrentState());
+                RunningAgain(runner);
+                Assert.Equal(game.MaxSpeed, ScrollingLevel.Me.speed);
                 Assert.Same(game, runner.Screen<SinglePlayer>());
                 Assert.False(Player.Me.die);
             }

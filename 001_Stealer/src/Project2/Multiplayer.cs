@@ -39,6 +39,7 @@ namespace Stealer
 
         bool gameFinished;
 
+        public Player Player1 { get => player; }
         public Player Player2 { get => player2; }
 
         float speedTimer2;
@@ -247,12 +248,12 @@ namespace Stealer
                 if (player2.die)
                 {
                     scrollingLevel2.speed = 0;
-                    speedTimer = 0;
+                    speedTimer2 = 0;
                     maxSpeed = 0;
                     if (BaseGame.Me.aSound.GetState("ThiefEscape.wav") == Microsoft.Xna.Framework.Audio.SoundState.Playing)
                     {
                         BaseGame.Me.aSound.Stop("ThiefEscape.wav");
-                        if (player.GetPosition().Y < 800)
+                        if (player2.GetPosition().Y < 800)
                         {
                             BaseGame.Me.sound.Play("PlayerDeath");
                         }
@@ -260,6 +261,7 @@ namespace Stealer
                 }
 
                 aAnimatorManager.Update(gameTime);
+                aAnimatorManager2.Update(gameTime);
                 animationManager.Update(timeDelta);
                 
             }

@@ -103,7 +103,6 @@ namespace Stealer
                     catch
                     {
                         device = null;
-                        ReadAchievedLevel();
                     }
                 }
                 else
@@ -181,10 +180,10 @@ namespace Stealer
                 if (controller.ButtonPressedFrame(Buttons.DPadRight, i) || (i == 0 && AKeyboard.KeyPressedFrame(Keys.Right)) || controller.ButtonPressedFrame(Buttons.DPadLeft,i) || controller.ButtonPressedFrame(Buttons.LeftThumbstickRight,i) || controller.ButtonPressedFrame(Buttons.LeftThumbstickLeft,i) || (i == 0 && AKeyboard.KeyPressedFrame(Keys.Left)))
                 {
                     BaseGame.Me.sound.Play("MenuMove");
-                    if (choosed + 5 > achievedLevel && choosed - 5 < 0)
+                    if (choosed + 5 > achievedLevel && (choosed - 5 < 0 || choosed - 5 > achievedLevel))
                         { }
                     else
-                        if (choosed + 5 >= levelsTitles.Count-1)
+                        if (choosed + 5 >= levelsTitles.Count-1 || choosed + 5 > achievedLevel)
                             choosed -= 5;
                         else
                             choosed += 5;

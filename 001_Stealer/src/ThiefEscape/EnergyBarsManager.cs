@@ -63,7 +63,7 @@ namespace Stealer
                 bars[i] = temp;
                 if (bars[i].X + bars[i].Width < 0)
                 {
-                    bars.RemoveAt(i); break;
+                    bars.RemoveAt(i); i--;
                 }
             }
             colorTimer += timeDelta;

@@ -51,7 +51,7 @@ namespace Stealer
                 if (blocks[i].rectangle.X + blocks[i].rectangle.Width < -400)
                 {
                     blocks.RemoveAt(i);
-                    return;
+                    i--;
                 }
 			}
         }

@@ -78,7 +78,7 @@ namespace Stealer
                 return;
             }
 
-            numberOfConnectedControllers = 21;
+            numberOfConnectedControllers = 0;
 
 
             for (int i = 0; i < 4; i++)

@@ -262,7 +262,7 @@ namespace Stealer
 
         private string GetKeyboardInput()
         {
-            if (DrateDex.controller.ButtonPressed(Buttons.B, 1))
+            if (DrateDex.controller.ButtonPressed(Buttons.B, BaseGame.playerConnectedController))
                 useKeyboardResult = false;
             if (KeyboardResult == null)
             {

@@ -54,7 +54,7 @@ namespace Stealer
             {
                 knivesBars[i] = new Rectangle(knivesBars[i].X - Convert.ToInt32(ScrollingLevel.Me.speed * timeDelta), knivesBars[i].Y, knivesBars[i].Width, knivesBars[i].Height);
                 if (knivesBars[i].X + knivesBars[i].Width < 0)
-                    knivesBars.Remove(knivesBars[i]);
+                    knivesBars.Remove(knivesBars[i--]);
             }
 
             rotation += rotationSpeed;

@@ -38,7 +38,7 @@ namespace Stealer
                 newWidth = (int)((ScrollingLevel.Me.speed - 500f) / (PlayState.Me.MaxSpeed - 500f) * 100f);
             }
 
-            newWidth = (int)MathHelper.Clamp(newWidth, newWidth, 100f);
+            newWidth = (int)MathHelper.Clamp(newWidth, 0, 100f);
 
             if (currentWidth > newWidth)
             {

@@ -79,7 +79,7 @@ namespace Stealer
             else//Rocket Crashed.
             {
                 vibrationTimer += timeDelta;
-                if (vibration < 0.05f)//Vibrates then stops vibrating.
+                if (vibrationTimer < 0.05f)//Vibrates then stops vibrating.
                 {
                     if (BaseGame.Me.CurrentGameState == BaseGame.gameStates.MultiPlayer)
                     {

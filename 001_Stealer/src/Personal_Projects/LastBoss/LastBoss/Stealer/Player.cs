@@ -476,7 +476,7 @@ namespace Stealer
                     {
                         currentMoveState = MovingStates.usual;
                         ScrollingLevel.Me.speed -= 75*2.5f;
-                        GetRunningTexture().Speed += 0.021f;
+                        GetRunningTexture().Speed += 0.015f;
                     }
                 }
                 else
@@ -527,7 +527,7 @@ namespace Stealer
                         currentMoveState = MovingStates.slow;
                         saveTextureSpeed = GetRunningTexture().Speed;
                         GetRunningTexture().Speed += 0.015f;
-                        saveSpeed = ScrollingLevel.Me.speed;
+                        saveSpeed = ScrollingLevel.Me.speed - (currentTextureState == TextureStates.dash ? 50*2.5f*2.5f : 0);//a slide takes its speed back when it ends
                         ScrollingLevel.Me.speed -= 75*2.5f;
                     }
                 }
@@ -636,7 +636,7 @@ namespace Stealer
                 {
                     if (BaseGame.Me.CurrentGameState == BaseGame.gameStates.MultiPlayer)
                     {
-                        if (Multiplayer.MultiMe.Player2.currentTextureState != TextureStates.dash && BaseGame.Me.sound.CuePlaying("Sliding"))
+                        if ((this == Multiplayer.MultiMe.Player2 ? Multiplayer.MultiMe.Player1 : Multiplayer.MultiMe.Player2).currentTextureState != TextureStates.dash && BaseGame.Me.sound.CuePlaying("Sliding"))
                         {
                             BaseGame.Me.sound.StopCue("Sliding");
                         }

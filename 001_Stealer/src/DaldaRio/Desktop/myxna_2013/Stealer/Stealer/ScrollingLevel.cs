@@ -260,7 +260,7 @@ namespace Stealer
             {
                 if (blocksBG[i].active)
                 {
-                    blocksBG[i].position.X -= miniMeterRange / 2;
+                    blocksBG[i].position.X -= miniMeterRange / 2f;
                     if (blocksBG[i].position.X + blocksBG[i].width + 1000 < 0)
                         blocksBG[i].active = false;
                 }
@@ -348,7 +348,7 @@ namespace Stealer
                             textures.Draw(BaseGame.Me.backGroundRT,
                                blocks[i].rectangle.X,blocks[i].rectangle.Y + blocks[i].roofHeight, blocks[i].windowWidth * blocks[i].windowsCount, blocks[i].rectangle.Height,
                                    new Rectangle((int)(blocks[i].rectangle.X * xOffset), 0, (int)(blocks[i].windowWidth * blocks[i].windowsCount * xOffset), (int)(blocks[i].rectangle.Height * yOffset)), Color.White, 1.5f);
-                            textures.Draw(blocks[i].type + "outL", blocks[i].rectangle.X - blocks[i].outlinesWidth * xOffset,
+                            textures.Draw(blocks[i].type + "outL", blocks[i].rectangle.X - blocks[i].outlinesWidth,
                                 blocks[i].rectangle.Y,
                                 blocks[i].outlinesWidth, blocks[i].rectangle.Height, Color.White, Vector2.Zero, 0, 3);
                             textures.Draw(blocks[i].type + "outR",
@@ -356,7 +356,7 @@ namespace Stealer
                                 blocks[i].rectangle.Y,
                                 blocks[i].outlinesWidth, blocks[i].rectangle.Height, Color.White, Vector2.Zero, 0, 3);
 
-                            textures.Draw(blocks[i].type + "TopL", blocks[i].rectangle.X - blocks[i].topWidth * xOffset,
+                            textures.Draw(blocks[i].type + "TopL", blocks[i].rectangle.X - blocks[i].topWidth,
                                 blocks[i].rectangle.Y,
                                 blocks[i].topWidth,
                                 blocks[i].topHeight, Color.White, Vector2.Zero, 0, 4);
@@ -385,7 +385,7 @@ namespace Stealer
                         }
                         else
                         {
-                            textures.Draw(blocks[i].type + "outL", blocks[i].rectangle.X - blocks[i].outlinesWidth * xOffset,
+                            textures.Draw(blocks[i].type + "outL", blocks[i].rectangle.X - blocks[i].outlinesWidth,
                                             blocks[i].rectangle.Y,
                                             blocks[i].outlinesWidth, blocks[i].rectangle.Height, Color.White, Vector2.Zero, 0, 3);
 
@@ -394,7 +394,7 @@ namespace Stealer
                                 blocks[i].rectangle.Y, blocks[i].outlinesWidth,
                                 blocks[i].rectangle.Height, Color.White, Vector2.Zero, 0, 3);
 
-                            textures.Draw(blocks[i].type + "TopL", blocks[i].rectangle.X - blocks[i].topWidth * xOffset,
+                            textures.Draw(blocks[i].type + "TopL", blocks[i].rectangle.X - blocks[i].topWidth,
                                 blocks[i].rectangle.Y,
                                 blocks[i].topWidth,
                                 blocks[i].topHeight, Color.White, Vector2.Zero, 0, 4);
