@@ -124,8 +124,8 @@ namespace DrateDex
         {
             this.currentRow = row;
             this.currentColumn = column;
-            GameTime gameTime = new GameTime();
-            this.Update(gameTime);
+            SourceX = rowWidth * currentRow;
+            SourceY = columnHeight * currentColumn;
         }
         /// <summary>
         /// A function to reset the frames.

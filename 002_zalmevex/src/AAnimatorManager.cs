@@ -177,6 +177,7 @@ namespace DrateDex
                     Animations.RemoveAt(i);
                     AnimationsPaths.RemoveAt(i);
                     AnimationsNames.RemoveAt(i);
+                    i--;
                 }
             }
         }
@@ -188,7 +189,7 @@ namespace DrateDex
         {
             for (int i = 0; i < Animations.Count; i++)
             {
-                if(Animations[i].rotation >0)
+                if(Animations[i].rotation != 0)
                     textures.Draw(AnimationsPaths[i], this.Animations[i].position.X,Animations[i].position.Y,this.Animations[i].SourceWidth - Animations[i].widthDecrease,
                     this.Animations[i].SourceHeight - Animations[i].heightDecrease, this.Animations[i].SourceX, this.Animations[i].SourceY,
                     this.Animations[i].SourceWidth, this.Animations[i].SourceHeight,Animations[i].color, Animations[i].rotation,(float)Animations[i].layer);
@@ -206,7 +207,7 @@ namespace DrateDex
         public void Draw(string animationName)
         {
             int i = AnimationsNames.IndexOf(animationName);
-            if (Animations[i].rotation > 0)
+            if (Animations[i].rotation != 0)
                 textures.Draw(AnimationsPaths[i], this.Animations[i].position.X, Animations[i].position.Y, this.Animations[i].SourceWidth - Animations[i].widthDecrease,
                 this.Animations[i].SourceHeight - Animations[i].heightDecrease, this.Animations[i].SourceX, this.Animations[i].SourceY,
                 this.Animations[i].SourceWidth, this.Animations[i].SourceHeight, Animations[i].color, Animations[i].rotation, (float)Animations[i].layer);

@@ -107,8 +107,12 @@ namespace DrateDex
                                 else
                                     this.ResetFrames();
 
-                            SourceX = rowWidth * currentRow;
-                            SourceY = columnHeight * currentColumn;
+                            //an animation that has ended stays on its last frame
+                            if (playAnimation)
+                            {
+                                SourceX = rowWidth * currentRow;
+                                SourceY = columnHeight * currentColumn;
+                            }
                         }
                     }
         }

@@ -78,12 +78,12 @@ namespace DrateDex
                 Rectangle positionRec =new Rectangle((int)levelPosition[0], 0, Width,Height);
 
                 if (!OnScreen(positionRec))
-                    levelPosition[0] = (ScreenWidth - -levelPosition[1] + offset.X) * -multiplayer -ConstantValue;
+                    levelPosition[0] = levelPosition[1] - (ScreenWidth + offset.X) * multiplayer - ConstantValue;
 
                 positionRec.X = (int)levelPosition[1];
 
                 if (!OnScreen(positionRec))
-                    levelPosition[1] = (ScreenWidth - -levelPosition[0] + offset.X) * -multiplayer - ConstantValue;
+                    levelPosition[1] = levelPosition[0] - (ScreenWidth + offset.X) * multiplayer - ConstantValue;
             }
             else
             {
@@ -93,12 +93,12 @@ namespace DrateDex
                 Rectangle positionRec = new Rectangle(0, (int)levelPosition[0], Width, Height);
 
                 if (!OnScreen(positionRec))
-                    levelPosition[0] = (ScreenHeight - -levelPosition[1] + offset.Y) * -multiplayer - ConstantValue;
+                    levelPosition[0] = levelPosition[1] - (ScreenHeight + offset.Y) * multiplayer - ConstantValue;
 
                 positionRec.Y = (int)levelPosition[1];
 
                 if (!OnScreen(positionRec))
-                    levelPosition[1] = (ScreenHeight - -levelPosition[0] + offset.Y) * -multiplayer - ConstantValue;
+                    levelPosition[1] = levelPosition[0] - (ScreenHeight + offset.Y) * multiplayer - ConstantValue;
             }
         }
         public void Draw()

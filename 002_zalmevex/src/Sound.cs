@@ -35,7 +35,10 @@ namespace DrateDex
                 Cue.Add(SoundBK.GetCue(CueName));
             }
             if (Cue[CuePaths.IndexOf(CueName)].IsStopped == true)
+            {
+                Cue[CuePaths.IndexOf(CueName)].Dispose();
                 Cue[CuePaths.IndexOf(CueName)] = SoundBK.GetCue(CueName);
+            }
             if (Cue[CuePaths.IndexOf(CueName)].IsPrepared == true)
                 Cue[CuePaths.IndexOf(CueName)].Play();
         }
@@ -82,7 +85,7 @@ namespace DrateDex
         /// <param name="CueName">The name of the Cue.</param>
         public bool CuePlaying(string CueName)
         {
-            return Cue[CuePaths.IndexOf(CueName)].IsPlaying;
+            return CuePaths.Contains(CueName) && Cue[CuePaths.IndexOf(CueName)].IsPlaying;
         }
 
         /// <summary>

@@ -22,7 +22,8 @@ namespace DrateDex
         }
         public ATexture(Game game, SpriteBatch spriteBatch,float wantedWidth,float wantedHeight, ContentManager content)
         {
-            this.content = content;
+            //a manager of its own, on the same services and folder: the finalizer unloads what this ATexture loaded, not the caller's
+            this.content = new ContentManager(content.ServiceProvider, content.RootDirectory);
             Paths = new List<string>();
             textures = new List<Texture2D>();
             SprteBatch = spriteBatch;
@@ -77,7 +78,7 @@ namespace DrateDex
         }
         public void Draw(string TexturePath, float x, float y, int width, int height,int xSource,int ySource,int sourceWidth,int sourceHeight, Color color, float rotation, float layer)
         {
-            SprteBatch.Draw(textures[Paths.IndexOf(TexturePath)], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), new Rectangle(xSource, ySource, sourceWidth, sourceHeight), color, rotation, new Vector2(xSource + sourceWidth, ySource + sourceHeight), SpriteEffects.None, layer);
+            SprteBatch.Draw(textures[Paths.IndexOf(TexturePath)], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), new Rectangle(xSource, ySource, sourceWidth, sourceHeight), color, rotation, new Vector2(sourceWidth / 2f, sourceHeight / 2f), SpriteEffects.None, layer);
         }
         public void Draw(string TexturePath, float x, float y, int width, int height, Color color, Vector2 origin, float rotation, float layer)
         {

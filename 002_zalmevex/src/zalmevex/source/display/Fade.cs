@@ -55,6 +55,10 @@ namespace DrateDex
             {
                 color.A -= alphaSpeed;
             }
+            else
+            {
+                color.A = 0;
+            }
         }
         private void UpdateFadeOutAlpha()
         {

@@ -58,6 +58,8 @@ namespace DrateDex
                 destination = new Rectangle(Convert.ToInt32(position.X * xOffset), (int)(position.Y * yOffset), (int)((SourceWidth - widthDecrease) * xOffset), (int)((SourceHeight - heightDecrease) * yOffset));
                 Source = new Rectangle(SourceX, SourceY, SourceWidth, SourceHeight);
             }
+            else
+                Source = null;
             spriteBatch.Draw(texture, destination, Source, color, 0f, Vector2.Zero, SpriteEffects.None,layer);
         }
         public void Draw()
@@ -73,7 +75,9 @@ namespace DrateDex
                 destination = new Rectangle(Convert.ToInt32(position.X * xOffset), (int)(position.Y * yOffset), (int)((SourceWidth - widthDecrease) *xOffset), (int)((SourceHeight - heightDecrease) * yOffset));
                 Source = new Rectangle(SourceX,SourceY,SourceWidth,SourceHeight);
             }
-            spriteBatch.Draw(texture, destination, Source, color, 0f, Vector2.Zero, SpriteEffects.None, 1f);
+            else
+                Source = null;
+            spriteBatch.Draw(texture, destination, Source, color, 0f, Vector2.Zero, SpriteEffects.None, layer);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace DrateDex
         public void LoadSound(string soundName, bool loop)
         {
             if (paths.Contains(soundName)) return;
-            Stream str = TitleContainer.OpenStream(soundName);
+            using Stream str = TitleContainer.OpenStream(soundName);
             SoundEffect se = SoundEffect.FromStream(str);
             se.CreateInstance();
             soundInstances.Add(se.CreateInstance());
