@@ -114,9 +114,15 @@ namespace DrateDex
                         if ((currentColumn * this.rowNumber + currentRow) == texturesNumber)
                             if (Continue)
                                 this.ResetFrames();
+                            else
+                                Active = false;
 
-                        SourceX = rowWidth * currentRow;
-                        SourceY = columnHeight * currentColumn;
+                        //an animation that has ended stays on its last frame
+                        if (Active)
+                        {
+                            SourceX = rowWidth * currentRow;
+                            SourceY = columnHeight * currentColumn;
+                        }
                     }
                 }
         }

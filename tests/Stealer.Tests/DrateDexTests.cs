@@ -102,14 +102,21 @@ namespace Stealer.Tests
             using (var runner = new GameRunner())
             {
                 runner.Frame();
-                //a sheet of two by two frames of 10 by 10, three of them used, then all four
+                //a sheet of two by two frames of 10 by 10, three of them used, then all four, in both kinds of animation
                 foreach (int frames in new[] { 3, 4 })
                 {
                     var animation = new AnimateTexture(runner.Game, BaseGame.spriteBatch, 2, 2, 10, 10, 0, false, true, false, 0, 0, frames, null);
+                    var sheetAnimation = new AAnimateTexture(2, 2, 10, 10, 0, false, true, false, 0, 0, frames);
                     for (int i = 0; i < 10; i++)
+                    {
                         animation.Update(1);
+                        sheetAnimation.Update(new GameTime());
+                    }
                     Assert.False(animation.playAnimation);
-                    Assert.Equal(new Point((frames - 1) % 2 * 10, (frames - 1) / 2 * 10), new Point(animation.SourceX, animation.SourceY));
+                    Assert.False(sheetAnimation.Active);
+                    Point last = new Point((frames - 1) % 2 * 10, (frames - 1) / 2 * 10);
+                    Assert.Equal(last, new Point(animation.SourceX, animation.SourceY));
+                    Assert.Equal(last, new Point(sheetAnimation.SourceX, sheetAnimation.SourceY));
                 }
                 var sheet = new AAnimateTexture(5, 3, 10, 10, 1, true, true, false, 0, 0, 15);
                 sheet.SetFrame(2, 1);
