@@ -11,7 +11,7 @@ using Microsoft.Xna.Framework.Graphics;
 namespace Stealer
 {
     /// <summary>
-    ///     Контролирует построение и содержит всю информацию нужную для рисования построек.
+    ///     Builds the level and holds all that is needed to draw its buildings.
     /// </summary>
     public class ScrollingLevel
     {
@@ -66,7 +66,7 @@ namespace Stealer
 
         public void AddEndBuilding()
         {
-            //собираем блоки
+            //find the last building
             int lastIndex = 0;
             for (var i = 0; i < blocks.Count; i++)
             {
@@ -76,11 +76,11 @@ namespace Stealer
                 }
             }
 
-            //добавляем текстуры конечного здания
+            //add the end building's textures
             textures.Add("end1");
             textures.Add("end2");
             var board = textures.Add("boards");
-            //задаем позиции
+            //set the positions
             boardPos.X = blocks[lastIndex].rectangle.X + blocks[lastIndex].rectangle.Width;
             boardPos.Y = blocks[lastIndex].rectangle.Y - 10;
 
@@ -91,7 +91,7 @@ namespace Stealer
         }
 
         /// <summary>
-        ///     Получить четырехугольник для проверки на столкновения
+        ///     Gets the rectangle to check collisions with
         /// </summary>
         /// <returns></returns>
         public Rectangle GetEndBuildRect()
@@ -101,7 +101,7 @@ namespace Stealer
         }
 
         /// <summary>
-        ///     Получить конечную доску (взять коллайдер)
+        ///     Gets the end board (its collider)
         /// </summary>
         /// <returns></returns>
         public Rectangle GetEndBoard()
