@@ -13,7 +13,7 @@ namespace DrateDex
         List<Texture2D> textures;
         List<string> Paths;
         ContentManager content;
-        SpriteBatch SprteBatch;
+        SpriteBatch spriteBatch;
         float xOffset, yOffset;
         ~ATexture()
         {
@@ -26,13 +26,13 @@ namespace DrateDex
             this.content = new ContentManager(content.ServiceProvider, content.RootDirectory);
             Paths = new List<string>();
             textures = new List<Texture2D>();
-            SprteBatch = spriteBatch;
+            this.spriteBatch = spriteBatch;
             xOffset = spriteBatch.GraphicsDevice.PresentationParameters.BackBufferWidth / wantedWidth;
             yOffset = spriteBatch.GraphicsDevice.PresentationParameters.BackBufferHeight / wantedHeight;
         }
         public void SetSpriteBatch(SpriteBatch spriteBatch)
         {
-            SprteBatch = spriteBatch;
+            this.spriteBatch = spriteBatch;
         }
         public void Draw(string TexturePath)
         {
@@ -54,11 +54,11 @@ namespace DrateDex
         public void Draw(string TexturePath, float x, float y, int width, int height, Color color)
         {
             int index = Paths.IndexOf(TexturePath);
-            SprteBatch.Draw(textures[index], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), color);
+            spriteBatch.Draw(textures[index], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), color);
         }
         public void Draw(string TexturePath, float x, float y,int width,int height,int sourceX,int sourceY,int sourceWidth,int sourceHeight, Color color)
         {
-            SprteBatch.Draw(textures[Paths.IndexOf(TexturePath)], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), new Rectangle(sourceX, sourceY, sourceWidth, sourceHeight), color, 0, Vector2.Zero, SpriteEffects.None, 1);
+            spriteBatch.Draw(textures[Paths.IndexOf(TexturePath)], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), new Rectangle(sourceX, sourceY, sourceWidth, sourceHeight), color, 0, Vector2.Zero, SpriteEffects.None, 1);
         }
         public void Draw(string TexturePath, float x, float y, int width, int height, Color color, float rotation)
         {
@@ -66,23 +66,23 @@ namespace DrateDex
         }
         public void Draw(string TexturePath, float x, float y, int width, int height, Color color, SpriteEffects effect)
         {
-            SprteBatch.Draw(textures[Paths.IndexOf(TexturePath)], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), new Rectangle(0, 0, textures[Paths.IndexOf(TexturePath)].Width, textures[Paths.IndexOf(TexturePath)].Height), color, 0, new Vector2(width / 2f, height / 2f), effect, 1f);
+            spriteBatch.Draw(textures[Paths.IndexOf(TexturePath)], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), new Rectangle(0, 0, textures[Paths.IndexOf(TexturePath)].Width, textures[Paths.IndexOf(TexturePath)].Height), color, 0, new Vector2(width / 2f, height / 2f), effect, 1f);
         }
         public void Draw(string TexturePath, float x, float y, Color color,float layer)
         {
-            SprteBatch.Draw(textures[Paths.IndexOf(TexturePath)], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(textures[Paths.IndexOf(TexturePath)].Width * xOffset), (int)(textures[Paths.IndexOf(TexturePath)].Height * yOffset)),null, color, 0, Vector2.Zero, SpriteEffects.None, layer);
+            spriteBatch.Draw(textures[Paths.IndexOf(TexturePath)], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(textures[Paths.IndexOf(TexturePath)].Width * xOffset), (int)(textures[Paths.IndexOf(TexturePath)].Height * yOffset)),null, color, 0, Vector2.Zero, SpriteEffects.None, layer);
         }
         public void Draw(string TexturePath, float x, float y,int width, int height, Color color, float rotation,float layer)
         {
-            SprteBatch.Draw(textures[Paths.IndexOf(TexturePath)], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)),new Rectangle(0,0,textures[Paths.IndexOf(TexturePath)].Width,textures[Paths.IndexOf(TexturePath)].Height), color, rotation, new Vector2(width / 2f, height / 2f), SpriteEffects.None, layer);
+            spriteBatch.Draw(textures[Paths.IndexOf(TexturePath)], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)),new Rectangle(0,0,textures[Paths.IndexOf(TexturePath)].Width,textures[Paths.IndexOf(TexturePath)].Height), color, rotation, new Vector2(width / 2f, height / 2f), SpriteEffects.None, layer);
         }
         public void Draw(string TexturePath, float x, float y, int width, int height,int xSource,int ySource,int sourceWidth,int sourceHeight, Color color, float rotation, float layer)
         {
-            SprteBatch.Draw(textures[Paths.IndexOf(TexturePath)], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), new Rectangle(xSource, ySource, sourceWidth, sourceHeight), color, rotation, new Vector2(sourceWidth / 2f, sourceHeight / 2f), SpriteEffects.None, layer);
+            spriteBatch.Draw(textures[Paths.IndexOf(TexturePath)], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), new Rectangle(xSource, ySource, sourceWidth, sourceHeight), color, rotation, new Vector2(sourceWidth / 2f, sourceHeight / 2f), SpriteEffects.None, layer);
         }
         public void Draw(string TexturePath, float x, float y, int width, int height, Color color, Vector2 origin, float rotation, float layer)
         {
-            SprteBatch.Draw(textures[Paths.IndexOf(TexturePath)], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), new Rectangle(0, 0, textures[Paths.IndexOf(TexturePath)].Width, textures[Paths.IndexOf(TexturePath)].Height), color, rotation, origin, SpriteEffects.None, layer);
+            spriteBatch.Draw(textures[Paths.IndexOf(TexturePath)], new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), new Rectangle(0, 0, textures[Paths.IndexOf(TexturePath)].Width, textures[Paths.IndexOf(TexturePath)].Height), color, rotation, origin, SpriteEffects.None, layer);
         }
         public void Draw(Texture2D texture)
         {
@@ -98,7 +98,7 @@ namespace DrateDex
         }
         public void Draw(Texture2D texture, float x, float y, int width, int height, Color color)
         {
-            SprteBatch.Draw(texture, new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)),null,color);
+            spriteBatch.Draw(texture, new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)),null,color);
         }
         public void Draw(Texture2D texture, float x, float y, int width, int height,int sourceX, int sourceY, int sourceWidth, int sourceHeight, Color color)
         {
@@ -106,11 +106,11 @@ namespace DrateDex
         }
         public void Draw(Texture2D texture, float x, float y, int width, int height, Rectangle? source, Color color,float layer)
         {
-            SprteBatch.Draw(texture, new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), source, color, 0, Vector2.Zero, SpriteEffects.None, layer);
+            spriteBatch.Draw(texture, new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), source, color, 0, Vector2.Zero, SpriteEffects.None, layer);
         }
         public void Draw(Texture2D texture, float x, float y, int width, int height, Color color, Vector2 origin, float rotation, float layer)
         {
-            SprteBatch.Draw(texture, new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), new Rectangle(0, 0, texture.Width, texture.Height), color, rotation, origin, SpriteEffects.None, layer);
+            spriteBatch.Draw(texture, new Rectangle((int)(x * xOffset), (int)(y * yOffset), (int)(width * xOffset), (int)(height * yOffset)), new Rectangle(0, 0, texture.Width, texture.Height), color, rotation, origin, SpriteEffects.None, layer);
         }
         public Texture2D GetTexture(string TexturePath)
         {

@@ -15,7 +15,7 @@ namespace DrateDex
         int ScreenWidth, ScreenHeight;
         int speed;
         Vector2 offset;
-        int multiplayer = 1;
+        int direction = 1;
         float[] levelPosition = new float[2];
         public ScrollTex(Game game, SpriteBatch spriteBatch, GraphicsDevice device, ScrollState state, int speed, Vector2 offset) : base(game, spriteBatch)
         {
@@ -25,15 +25,15 @@ namespace DrateDex
             currentState = state;
 
             if (speed < 0)
-                multiplayer = -1;
+                direction = -1;
 
             position.Y = offset.Y;
             position.X = offset.X;
 
             if (state == ScrollState.Vertical)
-                levelPosition[1] = -ScreenHeight * multiplayer + offset.Y;
+                levelPosition[1] = -ScreenHeight * direction + offset.Y;
             else
-                levelPosition[1] = -ScreenWidth * multiplayer + offset.X;
+                levelPosition[1] = -ScreenWidth * direction + offset.X;
             this.offset = offset;
         }
         public ScrollTex(Game game, SpriteBatch spriteBatch, int width, int height, ScrollState state, int speed, Vector2 offset) : base(game, spriteBatch)
@@ -44,15 +44,15 @@ namespace DrateDex
             currentState = state;
 
             if (speed < 0)
-                multiplayer = -1;
+                direction = -1;
 
             position.Y = offset.Y;
             position.X = offset.X;
 
             if (state == ScrollState.Vertical)
-                levelPosition[1] = -ScreenHeight * multiplayer + offset.Y;
+                levelPosition[1] = -ScreenHeight * direction + offset.Y;
             else
-                levelPosition[1] = -ScreenWidth * multiplayer + offset.X;
+                levelPosition[1] = -ScreenWidth * direction + offset.X;
 
             this.offset = offset;
         }
@@ -78,12 +78,12 @@ namespace DrateDex
                 Rectangle positionRec =new Rectangle((int)levelPosition[0], 0, Width,Height);
 
                 if (!OnScreen(positionRec))
-                    levelPosition[0] = levelPosition[1] - (ScreenWidth + offset.X) * multiplayer - ConstantValue;
+                    levelPosition[0] = levelPosition[1] - (ScreenWidth + offset.X) * direction - ConstantValue;
 
                 positionRec.X = (int)levelPosition[1];
 
                 if (!OnScreen(positionRec))
-                    levelPosition[1] = levelPosition[0] - (ScreenWidth + offset.X) * multiplayer - ConstantValue;
+                    levelPosition[1] = levelPosition[0] - (ScreenWidth + offset.X) * direction - ConstantValue;
             }
             else
             {
@@ -93,12 +93,12 @@ namespace DrateDex
                 Rectangle positionRec = new Rectangle(0, (int)levelPosition[0], Width, Height);
 
                 if (!OnScreen(positionRec))
-                    levelPosition[0] = levelPosition[1] - (ScreenHeight + offset.Y) * multiplayer - ConstantValue;
+                    levelPosition[0] = levelPosition[1] - (ScreenHeight + offset.Y) * direction - ConstantValue;
 
                 positionRec.Y = (int)levelPosition[1];
 
                 if (!OnScreen(positionRec))
-                    levelPosition[1] = levelPosition[0] - (ScreenHeight + offset.Y) * multiplayer - ConstantValue;
+                    levelPosition[1] = levelPosition[0] - (ScreenHeight + offset.Y) * direction - ConstantValue;
             }
         }
         public void Draw()
