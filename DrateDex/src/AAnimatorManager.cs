@@ -192,7 +192,7 @@ namespace DrateDex
                 if(Animations[i].rotation != 0)
                     textures.Draw(AnimationsPaths[i], this.Animations[i].position.X,Animations[i].position.Y,this.Animations[i].SourceWidth - Animations[i].widthDecrease,
                     this.Animations[i].SourceHeight - Animations[i].heightDecrease, this.Animations[i].SourceX, this.Animations[i].SourceY,
-                    this.Animations[i].SourceWidth, this.Animations[i].SourceHeight,Animations[i].color, Animations[i].rotation,(float)Animations[i].layer);
+                    this.Animations[i].SourceWidth, this.Animations[i].SourceHeight,Animations[i].color, Animations[i].rotation,Animations[i].layer);
                 else
                     textures.Draw(AnimationsPaths[i], this.Animations[i].position.X, Animations[i].position.Y, this.Animations[i].SourceWidth - Animations[i].widthDecrease,
                    this.Animations[i].SourceHeight - Animations[i].heightDecrease, this.Animations[i].SourceX, this.Animations[i].SourceY,
@@ -210,7 +210,7 @@ namespace DrateDex
             if (Animations[i].rotation != 0)
                 textures.Draw(AnimationsPaths[i], this.Animations[i].position.X, Animations[i].position.Y, this.Animations[i].SourceWidth - Animations[i].widthDecrease,
                 this.Animations[i].SourceHeight - Animations[i].heightDecrease, this.Animations[i].SourceX, this.Animations[i].SourceY,
-                this.Animations[i].SourceWidth, this.Animations[i].SourceHeight, Animations[i].color, Animations[i].rotation, (float)Animations[i].layer);
+                this.Animations[i].SourceWidth, this.Animations[i].SourceHeight, Animations[i].color, Animations[i].rotation, Animations[i].layer);
             else
                 textures.Draw(AnimationsPaths[i], this.Animations[i].position.X, Animations[i].position.Y, this.Animations[i].SourceWidth - Animations[i].widthDecrease,
                this.Animations[i].SourceHeight - Animations[i].heightDecrease, this.Animations[i].SourceX, this.Animations[i].SourceY,

@@ -98,10 +98,7 @@ namespace DrateDex
 
                             //currentColumns * rowNumber + currentRow = current number 
                             //of frame
-                            int currentFrame = 0;
-                            currentFrame = currentColumn * rowNumber;
-                            currentFrame += currentRow;
-                            if (currentFrame == texturesNumber)
+                            if (GetCurrentFrame() == texturesNumber)
                                 if (!Continue)
                                     this.playAnimation = false;
                                 else

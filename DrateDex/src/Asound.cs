@@ -16,7 +16,6 @@ namespace DrateDex
             if (paths.Contains(soundName)) return;
             using Stream str = TitleContainer.OpenStream(soundName);
             SoundEffect se = SoundEffect.FromStream(str);
-            se.CreateInstance();
             soundInstances.Add(se.CreateInstance());
             paths.Add(soundName);
             soundInstances[paths.IndexOf(soundName)].IsLooped = loop;

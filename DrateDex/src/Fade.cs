@@ -76,7 +76,7 @@ namespace DrateDex
         }
         public void Update(ref float timeDelta)
         {
-            timer += (float)timeDelta;
+            timer += timeDelta;
             if (timer >= AlphaChangeDuration)
             {
                 timer -= AlphaChangeDuration;
