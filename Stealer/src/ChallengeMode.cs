@@ -459,8 +459,8 @@ namespace Stealer
             }
             else if (player.die && !madeHighScore && score > 100)
             {
-                string string1 = "Meters : " + score;
-                text.Draw(string1, new Vector2(800 - (text.Font.MeasureString(string1).X / 2), 300));
+                string meters = "Meters : " + score;
+                text.Draw(meters, new Vector2(800 - (text.Font.MeasureString(meters).X / 2), 300));
             }
 
 

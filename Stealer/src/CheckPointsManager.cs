@@ -25,21 +25,21 @@ namespace Stealer
         {
             if (savePoint.cameraPosition == Vector2.Zero)
                 return;
-            ScrollingLevel.Me.MoveToPoint(savePoint.currentLevel);
+            ScrollingLevel.Me.MoveToPoint(savePoint.levelMoved);
             Player.Me.SetPosition(new Vector2(Player.Me.GetPosition().X, savePoint.currentCheckPoint.Y - 30));
             BaseGame.Me.camera2D.position = savePoint.cameraPosition;
-            CopsManager.Me.MoveToPoint(savePoint.currentLevel);
-            ConstraintsManager.Me.MoveToPoint(savePoint.currentLevel);
-            EnergyBarsManager.Me.MoveToPoint(savePoint.currentLevel);
-            PlaneManager.Me.MoveToPoint(savePoint.currentLevel);
-            KnivesCollectingManager.Me.MoveToPoint(savePoint.currentLevel);
-            InverseBuildingsManager.Me.MoveToPoint(savePoint.currentLevel);
-            RocketManager.Me.MoveToPoint(savePoint.currentLevel);
-            EventsManager.Me.MoveToPoint(savePoint.currentLevel);
+            CopsManager.Me.MoveToPoint(savePoint.levelMoved);
+            ConstraintsManager.Me.MoveToPoint(savePoint.levelMoved);
+            EnergyBarsManager.Me.MoveToPoint(savePoint.levelMoved);
+            PlaneManager.Me.MoveToPoint(savePoint.levelMoved);
+            KnivesCollectingManager.Me.MoveToPoint(savePoint.levelMoved);
+            InverseBuildingsManager.Me.MoveToPoint(savePoint.levelMoved);
+            RocketManager.Me.MoveToPoint(savePoint.levelMoved);
+            EventsManager.Me.MoveToPoint(savePoint.levelMoved);
             for (int i = 0; i < checkPoints.Count; i++)
             {
                 Vector2 temp = checkPoints[i];
-                temp.X += savePoint.currentLevel;
+                temp.X += savePoint.levelMoved;
                 checkPoints[i] = temp;
             }
             savePoint.currentCheckPoint = checkPoints[savePoint.index];
@@ -69,7 +69,7 @@ namespace Stealer
                 if (Player.Me.GetPosition().X >= checkPoints[i].X && this.savePoint.index != i && CollisionManager.OnScreen(checkPoints[i]))
                 {
                     savePoint.currentCheckPoint = checkPoints[i];
-                    savePoint.currentLevel = ScrollingLevel.Me.GetMoved() + ScrollingLevel.Me.speed * timeDelta * 2;
+                    savePoint.levelMoved = ScrollingLevel.Me.GetMoved() + ScrollingLevel.Me.speed * timeDelta * 2;
                     savePoint.cameraPosition = BaseGame.Me.camera2D.position;
                     savePoint.index = i;
                     BaseGame.Me.sound.Play("CheckPoint");

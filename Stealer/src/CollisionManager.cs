@@ -177,16 +177,16 @@ namespace Stealer
             }
             
 
-            List<Rectangle> swords = KnivesCollectingManager.Me.GetSwords();
+            List<Rectangle> knives = KnivesCollectingManager.Me.GetKnives();
 
-            for (int i = 0; i < swords.Count; i++)
+            for (int i = 0; i < knives.Count; i++)
             {
-                if(OnScreen(swords[i]))
+                if(OnScreen(knives[i]))
                 {
-                    if (playerRectangle.Intersects(swords[i]))
+                    if (playerRectangle.Intersects(knives[i]))
                     {
-                        KnivesCollectingManager.Me.Remove(swords[i]);
-                        Player.Me.GainSwords();
+                        KnivesCollectingManager.Me.Remove(knives[i]);
+                        Player.Me.GainKnives();
                         BaseGame.Me.sound.Play("KnifeCollect");
                     }
                 }

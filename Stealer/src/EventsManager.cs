@@ -179,11 +179,11 @@ namespace Stealer
                         SinglePlayer.Me.text.Draw(events[i].writtenWord, new Vector2(190, 140),Color.Black);
                     }
                     
-                    Vector2 writingFont = SinglePlayer.Me.text.Font.MeasureString(events[i].instructions);
-                    int extraSpace = (int)(writingFont.X > 10 ? writingFont.X + 220 : 500);
+                    Vector2 writingSize = SinglePlayer.Me.text.Font.MeasureString(events[i].instructions);
+                    int extraSpace = (int)(writingSize.X > 10 ? writingSize.X + 220 : 500);
 
                     textures.Draw("bubbletutorial", 800 - extraSpace / 2, 480, extraSpace, 100, Color.White);
-                    Vector2 writingPosition = new Vector2(800 - writingFont.X / 2, 490);
+                    Vector2 writingPosition = new Vector2(800 - writingSize.X / 2, 490);
                     SinglePlayer.Me.text.Draw(events[i].instructions, writingPosition,Color.Black,0f,Vector2.Zero);
 
                     if (!events[i].instructions.Contains("Hold"))

@@ -81,7 +81,7 @@ namespace Stealer
         //update
         public override void Update(GameTime gameTime)
         {
-            float timer = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            float timeDelta = (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             BaseGame.fade.CurrentState = DrateDex.Fade.FadeStates.In;
 
@@ -97,7 +97,7 @@ namespace Stealer
                 ChallengeModeMenu menu = new ChallengeModeMenu(Game,textures);
                 Game.Components.Add(menu);
             }
-            BaseGame.fade.Update(ref timer);
+            BaseGame.fade.Update(ref timeDelta);
             base.Update(gameTime);
         }
 

@@ -38,12 +38,12 @@ namespace Stealer
             knivesBars.Clear();
         }
 
-        public void Remove(Rectangle sword)
+        public void Remove(Rectangle knife)
         {
-            knivesBars.Remove(sword);
+            knivesBars.Remove(knife);
         }
 
-        public List<Rectangle> GetSwords()
+        public List<Rectangle> GetKnives()
         {
             return knivesBars;
         }

@@ -61,8 +61,8 @@ namespace Stealer
         {
 
             BaseGame.fade.CurrentState = DrateDex.Fade.FadeStates.In;
-            float timer = (float)gameTime.ElapsedGameTime.TotalSeconds;
-            BaseGame.fade.Update(ref timer);
+            float timeDelta = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            BaseGame.fade.Update(ref timeDelta);
 
             base.Update(gameTime);
 

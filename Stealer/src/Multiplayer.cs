@@ -417,16 +417,16 @@ namespace Stealer
 
             if (lastBlockX < 2000)
             {
-                int speedUnitsPer0pointTwosec = (int)MathHelper.Clamp(scrollingLevel.speed * 0.016f, 10, maxSpeed);
+                int speedPerFrame = (int)MathHelper.Clamp(scrollingLevel.speed * 0.016f, 10, maxSpeed);
 
                 if (player.GetState() == Player.TextureStates.dash)
                 {
-                    speedUnitsPer0pointTwosec = speedUnitsPer0pointTwosec - 5;
+                    speedPerFrame = speedPerFrame - 5;
                 }
 
-                float movePerDash = (700 - random.Next(speedUnitsPer0pointTwosec - 4, speedUnitsPer0pointTwosec) * 30);
+                float blockY = (700 - random.Next(speedPerFrame - 4, speedPerFrame) * 30);
 
-                movePerDash = MathHelper.Clamp(movePerDash, (blocks[lastBlockNumber].rectangle.Y - 130), movePerDash);
+                blockY = MathHelper.Clamp(blockY, (blocks[lastBlockNumber].rectangle.Y - 130), blockY);
 
 
                 int length = random.Next(200, 2500);
@@ -442,8 +442,8 @@ namespace Stealer
                     blockType = Block.BlockType.LedgeBuilding;
                 }
 
-                int distanceBetween = random.Next(speedUnitsPer0pointTwosec - 1, speedUnitsPer0pointTwosec + 2) * 55;
-                scrollingLevel.AddBlock(lastBlockX + blocks[lastBlockNumber].rectangle.Width + distanceBetween, (int)movePerDash, length, 1000, blockType);
+                int distanceBetween = random.Next(speedPerFrame - 1, speedPerFrame + 2) * 55;
+                scrollingLevel.AddBlock(lastBlockX + blocks[lastBlockNumber].rectangle.Width + distanceBetween, (int)blockY, length, 1000, blockType);
 
                 //add constraints
                 if (blockType != Block.BlockType.fallingbuilding && length >= 900)
@@ -456,7 +456,7 @@ namespace Stealer
 
                         for (int i = 0; i < howManyConstraint; i++)
                         {
-                            constraintsManager.Add(new Vector2(lastBlockX + blocks[lastBlockNumber].rectangle.Width + distanceBetween + random.Next(300, length - 400), movePerDash - 35));
+                            constraintsManager.Add(new Vector2(lastBlockX + blocks[lastBlockNumber].rectangle.Width + distanceBetween + random.Next(300, length - 400), blockY - 35));
                         }
                     }
 
@@ -466,9 +466,9 @@ namespace Stealer
                     addPlane = Convert.ToBoolean(random.Next(0,2));
                     if (addPlane)
                     {
-                        float distance = (length + (18 - speedUnitsPer0pointTwosec) * 100);
+                        float distance = (length + (18 - speedPerFrame) * 100);
                         distance = MathHelper.Clamp(distance, 1151, distance);
-                        planeManager.Add(new Vector2(lastBlockX + blocks[lastBlockNumber].rectangle.Width + distanceBetween + random.Next(1150, (int)distance), movePerDash - 60));
+                        planeManager.Add(new Vector2(lastBlockX + blocks[lastBlockNumber].rectangle.Width + distanceBetween + random.Next(1150, (int)distance), blockY - 60));
                     }
 
                     //add rockets
@@ -484,7 +484,7 @@ namespace Stealer
                         //add cops
                         if (addRocket)
                         {
-                            copsManager.Add(new Vector2(lastBlockX + blocks[lastBlockNumber].rectangle.Width + distanceBetween + random.Next(449, length - 450), movePerDash - 15));
+                            copsManager.Add(new Vector2(lastBlockX + blocks[lastBlockNumber].rectangle.Width + distanceBetween + random.Next(449, length - 450), blockY - 15));
                         }
                     }
                 }

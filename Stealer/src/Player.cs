@@ -40,7 +40,7 @@ namespace Stealer
         private int animationNumber;
         private DrateDex.Camera2D currentCamera;
         private float throwingTimer;
-        private float slidingtimer;
+        private float slidingSoundTimer;
         private float nextMoveErase = 1;
 
         private bool moved;
@@ -278,7 +278,7 @@ namespace Stealer
         }
 
 
-        public void GainSwords()
+        public void GainKnives()
         {
             knivesNo += knivesIncrease;
         }
@@ -621,15 +621,15 @@ namespace Stealer
         }
         void ApplySliding(ref float timeDelta)
         {
-            if (slidingtimer > 0.1f)
+            if (slidingSoundTimer > 0.1f)
             {
                 BaseGame.Me.sound.PlayCue("Sliding");
-                slidingtimer = 0f;
+                slidingSoundTimer = 0f;
             }
                 
             if (currentTextureState == TextureStates.dash)
             {
-                slidingtimer += timeDelta;
+                slidingSoundTimer += timeDelta;
             }
             else
                 if (BaseGame.Me.sound.Present("Sliding"))
@@ -670,7 +670,7 @@ namespace Stealer
                         {
                             if (currentType != Block.BlockType.fallingbuilding || currentType == null)
                             {
-                                slidingtimer = 0f;
+                                slidingSoundTimer = 0f;
                                 ActiveSlideMove();
                                 ScrollingLevel.Me.speed += 50*2.5f*2.5f;
 
@@ -690,7 +690,7 @@ namespace Stealer
                         {
                             if (currentType != Block.BlockType.fallingbuilding || currentType == null)
                             {
-                                slidingtimer = 0f;
+                                slidingSoundTimer = 0f;
                                 ActiveSlideMove();
                                 ScrollingLevel.Me.speed += 50*2.5f*2.5f;
                             }
@@ -711,7 +711,7 @@ namespace Stealer
                         Block.BlockType? currentType = CollisionManager.OnGroundType();
                         if (currentType != Block.BlockType.fallingbuilding && currentType != null)
                         {
-                            slidingtimer = 0f;
+                            slidingSoundTimer = 0f;
                             ActiveSlideMove();
                             ScrollingLevel.Me.speed += 50*2.5f*2.5f;
                         }

@@ -6,7 +6,7 @@ namespace Stealer
     {
         public Vector2 playerPosition;
         public Vector2 currentCheckPoint;
-        public float currentLevel;
+        public float levelMoved;
         public Vector2 cameraPosition;
         public int index = -1;
     }

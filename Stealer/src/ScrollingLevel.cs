@@ -245,12 +245,12 @@ namespace Stealer
 
         public void Update(float timeDelta)
         {
-            var miniMeterRange = Convert.ToInt32((speed)*timeDelta);
+            var distance = Convert.ToInt32((speed)*timeDelta);
             for (var i = 0; i < blocks.Count; i++)
             {
                 if (blocks[i].active)
                 {
-                    blocks[i].rectangle.X -= miniMeterRange;
+                    blocks[i].rectangle.X -= distance;
                     blocks[i].Update(timeDelta);
                     if (blocks[i].rectangle.X + blocks[i].rectangle.Width + 1000 < 0)
                         blocks[i].active = false;
@@ -260,14 +260,14 @@ namespace Stealer
             {
                 if (blocksBG[i].active)
                 {
-                    blocksBG[i].position.X -= miniMeterRange / 2f;
+                    blocksBG[i].position.X -= distance / 2f;
                     if (blocksBG[i].position.X + blocksBG[i].width + 1000 < 0)
                         blocksBG[i].active = false;
                 }
             }
-            boardPos.X -= miniMeterRange;
-            endBuildingPos.X -= miniMeterRange;
-            moved -= miniMeterRange;
+            boardPos.X -= distance;
+            endBuildingPos.X -= distance;
+            moved -= distance;
         }
 
         int leftBuildingRefused;

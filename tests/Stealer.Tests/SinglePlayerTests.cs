@@ -54,7 +54,7 @@ namespace Stealer.Tests
             runner.RunUntil(() => manager.checkPoints.All(c => c.X < 0 || c.X > Player.Me.GetPosition().X) && BaseGame.Me.camera2D.position != Vector2.Zero ? manager : null, "no checkpoint behind");
             int saved = index < 0 ? manager.checkPoints.Count - 1 : index;
             manager.savePoint.currentCheckPoint = manager.checkPoints[saved];
-            manager.savePoint.currentLevel = ScrollingLevel.Me.GetMoved() + Player.Me.GetPosition().X - manager.checkPoints[saved].X;
+            manager.savePoint.levelMoved = ScrollingLevel.Me.GetMoved() + Player.Me.GetPosition().X - manager.checkPoints[saved].X;
             manager.savePoint.cameraPosition = BaseGame.Me.camera2D.position;
             manager.savePoint.index = saved;
             ScrollingLevel before = ScrollingLevel.Me;
@@ -116,7 +116,7 @@ namespace Stealer.Tests
                 Assert.Equal(moved, ScrollingLevel.Me.GetMoved());
                 runner.RunUntil(() => ScrollingLevel.Me != before ? before : null, "death", 900);
                 Assert.Equal(0, manager.savePoint.index);
-                Assert.InRange(ScrollingLevel.Me.GetMoved(), manager.savePoint.currentLevel - 300, manager.savePoint.currentLevel);
+                Assert.InRange(ScrollingLevel.Me.GetMoved(), manager.savePoint.levelMoved - 300, manager.savePoint.levelMoved);
                 WaitPlaying(runner, game);
 
                 WinLevel(runner, game, 1);
