@@ -13,7 +13,7 @@ namespace Stealer
         private const float textureSpeedDecreasing = 0.005f;
         public static float gravity = (500f) / 16f;
 
-        public const int minimunSpeed = 500;
+        public const int minimumSpeed = 500;
 
         private static float screenWidth;
         private static float screenHeight;
@@ -117,7 +117,7 @@ namespace Stealer
             bool hasIntersected = false;
             foreach (Block block in blocks)
             {
-                Rectangle blockRec = new Rectangle(block.rectangle.X, block.rectangle.Y, block.rectangle.Width, block.rectangle.Height);
+                Rectangle blockRec = block.rectangle;
 
                 if (block.type == Block.BlockType.fallingbuilding || block.type == Block.BlockType.girders)
                 {
@@ -208,20 +208,20 @@ namespace Stealer
                     constraint.Deactivate();
                     SlowingBar.Me.HitSomething();
 
-                    if (ScrollingLevel.Me.speed - constraintDecreasing >= 500)
+                    if (ScrollingLevel.Me.speed - constraintDecreasing >= minimumSpeed)
                     {
                         if (Player.Me.GetState() == Player.TextureStates.dash)
                         {
                             Player.Me.EndDashMove();
-                            if (ScrollingLevel.Me.speed - constraintDecreasing >= 500)
+                            if (ScrollingLevel.Me.speed - constraintDecreasing >= minimumSpeed)
                             {
                                 ScrollingLevel.Me.speed -= constraintDecreasing;
                                 Player.Me.GetRunningTexture().Speed += 0.01f;
                             }
                             else
                             {
-                                Player.Me.GetRunningTexture().Speed += (ScrollingLevel.Me.speed - 500) * 0.016f * textureSpeedDecreasing;
-                                ScrollingLevel.Me.speed = 500;
+                                Player.Me.GetRunningTexture().Speed += (ScrollingLevel.Me.speed - minimumSpeed) * 0.016f * textureSpeedDecreasing;
+                                ScrollingLevel.Me.speed = minimumSpeed;
                                 Player.Me.ColissionWithConstraint();
                             }
                         }
@@ -242,8 +242,8 @@ namespace Stealer
                     }
                     else
                     {
-                        Player.Me.GetRunningTexture().Speed += (ScrollingLevel.Me.speed - 500) * 0.016f * textureSpeedDecreasing;
-                        ScrollingLevel.Me.speed = 500;
+                        Player.Me.GetRunningTexture().Speed += (ScrollingLevel.Me.speed - minimumSpeed) * 0.016f * textureSpeedDecreasing;
+                        ScrollingLevel.Me.speed = minimumSpeed;
                         Player.Me.ColissionWithConstraint();
                     }
                 }

@@ -1,4 +1,3 @@
-using Stealer;
 using System;
 using System.Collections.Generic;
 using DrateDex;
@@ -513,8 +512,8 @@ namespace Stealer
             for (int i = BaseGame.Me.multplayerRenderTargets.Length - 1; i > 0; i--)
             {
                 GraphicsDevice.SetRenderTarget(BaseGame.Me.multplayerRenderTargets[i]);
-                GraphicsDevice.Clear(new Color(0, 0, 0, 0));
-                spriteBatch.Draw(BaseGame.Me.multplayerRenderTargets[i - 1], Vector2.Zero, new Color(255, 255, 255, 255));
+                GraphicsDevice.Clear(Color.Transparent);
+                spriteBatch.Draw(BaseGame.Me.multplayerRenderTargets[i - 1], Vector2.Zero, Color.White);
             }
             spriteBatch.End();
 
@@ -611,7 +610,7 @@ namespace Stealer
                 text.Draw(yesNoChoices[1], new Vector2(850, 170), currentPlayAgainChoice == 1 ? Color.Orange : Color.White);
                 if (!gameFinished)
                 {
-                    ((ITexture)BaseGame.fade).color.A = 127;
+                    BaseGame.fade.color.A = 127;
                 }
                 BaseGame.Me.PauseGame();
             }

@@ -335,7 +335,7 @@ namespace Stealer
         {
             if (player.GetSpeedState() != Player.MovingStates.slow && player.GetState() != Player.TextureStates.inverseJumping && scrollingLevel.speed < maxSpeed && scrollingLevel.speed > 0)
             {
-                speedTimer += timeDelta / (float)scrollingLevel.speed * 10;
+                speedTimer += timeDelta / scrollingLevel.speed * 10;
             }
 
 
@@ -435,7 +435,7 @@ namespace Stealer
                 {
                     text.Draw(pauseMenuChoices[i], new Vector2(660, 210 + i * 60), currentPauseChoice == i ? Color.Orange : Color.White);
                 }
-                BaseGame.fade.color.A = (byte)127;
+                BaseGame.fade.color.A = 127;
             }
         }
         protected void DrawMultiplayerPausing()
@@ -447,7 +447,7 @@ namespace Stealer
                     text.Draw(pauseMenuChoices[1], new Vector2(660, 170), Color.Gray);//give impression that it won't work in multiplayer
                     text.Draw(pauseMenuChoices[2], new Vector2(660, 230), currentPauseChoice == 2 ? Color.Orange : Color.White);
                 
-                BaseGame.fade.color.A = (byte)127;
+                BaseGame.fade.color.A = 127;
             }
         }
 

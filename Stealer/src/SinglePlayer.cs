@@ -414,7 +414,7 @@ namespace Stealer
             float timeDelta = (float)gameTime.ElapsedGameTime.TotalSeconds;
             
             //the player shouldn't be controlable before the level game start i.e before the glass is broken
-            player.controlable = currentGameState == GameState.Playing ? true : false;
+            player.controlable = currentGameState == GameState.Playing;
 
 
 
@@ -560,8 +560,7 @@ namespace Stealer
             //the game ending is directly to a target building
             //there is also stopping effect to make effect of stopping
             var rect = scrollingLevel.GetEndBuildRect();
-            if (CollisionManager.OnScreen(
-                new Rectangle(rect.X, rect.Y, rect.Width,rect.Height)))
+            if (CollisionManager.OnScreen(rect))
             {
                 currentGameState = GameState.Ending;
             }

@@ -69,7 +69,7 @@ namespace Stealer
 
 			Width = (int)slowingValue;
 
-			color.A = (byte)127;
+			color.A = 127;
 		}
 
 		public void Used()
